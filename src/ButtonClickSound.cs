@@ -6,8 +6,9 @@ public class ButtonClickSound : MonoBehaviour {
 	private string ClickSound = "Button - Click";
 
 	/// <summary>
-	/// Calling it has no effect, so buttons wired to it make no sound.
+	/// Plays the click sound, loaded by its name, through AudioController.
 	/// </summary>
 	public void PlaySound() {
+		AudioController.PlaySound(Resources.Load<AudioClip>(ClickSound));
 	}
 }

@@ -697,7 +697,7 @@ public class PlayerCntr : MonoBehaviour
 						Obs = Sawer.GetComponent<ObsticleCntr> ();
 
 					if (Obs != null) {
-						if (Obs.type != ObsticleCntr.thisType.JumpPad)
+						if (Obs.type != ObsticleCntr.Type.JumpPad)
 							Obs.Coliding ();
 						else {
 							Obs.PlayerIsOnThisJumpPad = spoted;

@@ -480,9 +480,9 @@ public class PlaygroundController : BaseController
             // Score.
             float currScore = (float)Score / Stars4Life;
             FreeLideLifeStatus.DOFillAmount(currScore, 0.4f).OnComplete(() => { 
-                // Checked after the bar tween ends, so Score must pass Stars4Life strictly; equal
-                // to the target fills the bar but grants nothing until the next bonus.
-                if (Score > Stars4Life) {
+                // Checked after the bar tween ends; reaching Stars4Life fills the bar and grants
+                // the life.
+                if (Score >= Stars4Life) {
                     PlusLife();
                     FreeLideLifeStatus.DOFillAmount(0f, 0.4f); 
                 } 

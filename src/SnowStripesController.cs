@@ -20,6 +20,7 @@ public class SnowStripesController : MonoBehaviour
 	private void Start()	{
 		// World width of one stripe, used as the spacing between stripes.
 		WaweLength = Prefab.GetComponent<SpriteRenderer>().bounds.size.x * Prefab.transform.localScale.x;
+		GenerateStripes();
 	}
 	
 	private void GenerateStripes()	{

@@ -271,7 +271,8 @@ public class TrackCntr : MonoBehaviour
     void ClosestTutorObstcl()
     {
         // Only tutorial objects ahead of the player and closer than 70 units are considered.
-        // ClosestObstcl is never cleared here, so once set it is never null again.
+        // ClosestObstcl is cleared first, so it is null once no such object is left.
+        ClosestObstcl = null;
         float minDist = 70;
         for (int i = Items.Count - 1; i >= 0; i--)
         {
@@ -442,7 +443,7 @@ public class TrackCntr : MonoBehaviour
             g.transform.parent = Objects.transform;
             g.transform.localScale = Vector3.zero;
             ObsticleCntr prefObscl = g.GetComponent<ObsticleCntr>();
-            if (Tutorial && prefObscl.type == ObsticleCntr.Type.Jumppad)
+            if (Tutorial && prefObscl.type == ObsticleCntr.Type.JumpPad)
             {
                 JumppadCreated++;
             }
@@ -489,7 +490,7 @@ public class TrackCntr : MonoBehaviour
                     ItemRef.JumppadBonuses[i].GetComponent<BonusStarsScripts>().Rend.sortingLayerName = "Track";
                 }
             }
-            if (ItemRef.type == ObsticleCntr.Type.Jumppad)
+            if (ItemRef.type == ObsticleCntr.Type.JumpPad)
             {
                 ItemRef.Arrow.GetComponent<SpriteRenderer>().sortingLayerName = "Track";
                 if (gameObject.transform.FindChild("Star") != null)
@@ -653,7 +654,7 @@ public class TrackCntr : MonoBehaviour
             }
             Vector3 pos = g.transform.position;
             pos = new Vector3(pos_x, 0, deepEnd);
-            if (ItemRef.type == ObsticleCntr.Type.Jumppad || ItemRef.type == ObsticleCntr.Type.Bonus)
+            if (ItemRef.type == ObsticleCntr.Type.JumpPad || ItemRef.type == ObsticleCntr.Type.Bonus)
             {
                 pos = new Vector3(pos_x2, 0, deepEnd);
             }

@@ -1,0 +1,87 @@
+// Stand-in for the Unity engine (UnityEngine.UI, UnityEngine.Events, UnityEngine.EventSystems): UI texts,
+// images, toggles, events and pointer clicks.
+using System.Collections.Generic;
+using UnityEngine.Events;
+
+namespace UnityEngine.Events
+{
+	public delegate void UnityAction<T0>(T0 arg0);
+
+	public class UnityEvent<T0>
+	{
+		List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
+
+		public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
+		public void RemoveListener(UnityAction<T0> call) { listeners.Remove(call); }
+
+		public void Invoke(T0 arg0)
+		{
+			foreach (UnityAction<T0> call in listeners.ToArray())
+				call(arg0);
+		}
+	}
+}
+
+namespace UnityEngine.EventSystems
+{
+	public interface IEventSystemHandler
+	{
+	}
+
+	public interface IPointerClickHandler : IEventSystemHandler
+	{
+		void OnPointerClick(PointerEventData eventData);
+	}
+
+	public class PointerEventData
+	{
+		public Vector2 position { get; set; }
+	}
+}
+
+namespace UnityEngine.UI
+{
+	public class Graphic : MonoBehaviour
+	{
+		public Color color { get; set; } = Color.white;
+	}
+
+	public class Text : Graphic
+	{
+		public string text { get; set; } = "";
+	}
+
+	public class Image : Graphic
+	{
+		float fill = 1;
+
+		public float fillAmount
+		{
+			get { return fill; }
+			set { fill = Mathf.Clamp01(value); }
+		}
+	}
+
+	public class Toggle : MonoBehaviour
+	{
+		public class ToggleEvent : UnityEvent<bool>
+		{
+		}
+
+		public ToggleEvent onValueChanged = new ToggleEvent();
+		bool on;
+
+		// A new value invokes onValueChanged.
+		public bool isOn
+		{
+			get { return on; }
+			set
+			{
+				if (on == value)
+					return;
+				on = value;
+				onValueChanged.Invoke(on);
+			}
+		}
+	}
+}
