@@ -13,7 +13,6 @@ namespace UnityEngine
 		internal static double now;
 
 		public static float deltaTime { get; internal set; }
-		public static float time { get { return (float)now; } }
 		public static int frameCount { get; internal set; }
 	}
 
@@ -36,7 +35,6 @@ namespace UnityEngine
 
 	public class Gyroscope
 	{
-		public bool enabled { get; set; }
 	}
 
 	public static class Debug
@@ -87,8 +85,6 @@ namespace UnityEngine
 		public static void SetInt(string key, int value) { Data[key] = value; }
 		public static void SetFloat(string key, float value) { Data[key] = value; }
 		public static void SetString(string key, string value) { Data[key] = value; }
-
-		public static bool HasKey(string key) => Data.ContainsKey(key);
 
 		public static void Save()
 		{
@@ -154,22 +150,16 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
 	public sealed class SpaceAttribute : Attribute
 	{
-		public readonly float height;
-
 		public SpaceAttribute(float height = 8)
 		{
-			this.height = height;
 		}
 	}
 
 	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
 	public sealed class HeaderAttribute : Attribute
 	{
-		public readonly string header;
-
 		public HeaderAttribute(string header)
 		{
-			this.header = header;
 		}
 	}
 

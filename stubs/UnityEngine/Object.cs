@@ -28,8 +28,6 @@ namespace UnityEngine
 
 		public static bool operator !=(Object a, Object b) => !(a == b);
 
-		public static implicit operator bool(Object o) => !IsNull(o);
-
 		public static T Instantiate<T>(T original) where T : Object
 		{
 			GameObject src = original is Component c ? c.gameObject : original as GameObject;
@@ -137,10 +135,6 @@ namespace UnityEngine
 		internal List<Component> comps = new List<Component>();
 		Transform tr;
 
-		public GameObject() : this("New Game Object")
-		{
-		}
-
 		public GameObject(string name, params Type[] components) : this(name, Array.IndexOf(components, typeof(RectTransform)) >= 0 ? new RectTransform() : new Transform())
 		{
 			foreach (Type t in components)
@@ -244,8 +238,6 @@ namespace UnityEngine
 		public override string name { get { return go.name; } set { go.name = value; } }
 
 		public T GetComponent<T>() => go.GetComponent<T>();
-
-		public T[] GetComponents<T>() => go.GetComponents<T>();
 
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
 

@@ -7,7 +7,6 @@ namespace UnityEngine
 {
 	public class Renderer : Component
 	{
-		public bool enabled { get; set; } = true;
 		public string sortingLayerName { get; set; } = "Default";
 		public int sortingOrder { get; set; }
 
@@ -55,9 +54,7 @@ namespace UnityEngine
 		}
 
 		public void SetBool(string name, bool value) { bools[name] = value; }
-		public bool GetBool(string name) { return bools.TryGetValue(name, out bool v) && v; }
 		public void SetFloat(string name, float value) { floats[name] = value; }
-		public float GetFloat(string name) { return floats.TryGetValue(name, out float v) ? v : 0; }
 	}
 
 	public static class Screen
@@ -69,7 +66,6 @@ namespace UnityEngine
 	// Orthographic, looking along +z (its rotation is left out).
 	public class Camera : Behaviour
 	{
-		public bool orthographic { get; set; } = true;
 		public float orthographicSize { get; set; } = 5;
 
 		// The first enabled camera on an active object tagged or named MainCamera.

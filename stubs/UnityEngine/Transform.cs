@@ -1,11 +1,10 @@
 // Stand-in for the Unity engine (UnityEngine): transforms. World position = parent's world position + local
 // position (parent rotation and scale are left out of positions); rotations and scales do compose.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		internal Transform parentTr;
 		internal List<Transform> children = new List<Transform>();
@@ -70,10 +69,6 @@ namespace UnityEngine
 					return child;
 			return null;
 		}
-
-		public Transform Find(string n) => FindChild(n);
-
-		public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 	}
 
 	public sealed class RectTransform : Transform

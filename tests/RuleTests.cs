@@ -1,0 +1,282 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using C = ButtonParser.Combination;
+
+// The rules the jobs rest on, each through the game's own code in the scene the program builds.
+public class RuleTests
+{
+	// The menu after the splash, then a free ride (the tutorial on a first launch) or the centred arcade level.
+	static GameScene Ride(bool arcade = false)
+	{
+		var scene = GameScene.Build();
+		scene.Wait(2);
+		if (arcade)
+		{
+			scene.Tap("Arcade");
+			scene.Tap("Play");
+		}
+		else
+			scene.Tap("FreeRide");
+		return scene;
+	}
+
+	static ObsticleCntr[] Items(bool active)
+	{
+		return TrackCntr.Instance.Objects.GetComponentsInChildren<ObsticleCntr>(true).Where(o => o.gameObject.activeSelf == active).ToArray();
+	}
+
+	[Theory]
+	[InlineData(10, 6, 2, 3)]   // the doc example: 0.2..0.5 passed, 6 is not above 6: 50
+	[InlineData(0, 0, 1, 1)]    // nothing created, one life: 0
+	[InlineData(10, 10, 2, 5)]  // all captured with lives: 90
+	[InlineData(10, 10, 1, 4)]  // one life left adds nothing: 80 is not above 80
+	[InlineData(10, 7, 2, 3)]   // 60 is not above 60
+	[InlineData(10, 6, 1, 2)]   // 40 is not above 40
+	[InlineData(10, 3, 2, 1)]   // 3 is not above 3: 20 is not above 20
+	public void StarsCountFromBonusesAndLives(float created, float captured, int lives, int stars)
+	{
+		GameScene.Build();
+		TrackCntr.Instance.BonusesCreated = created;
+		TrackCntr.Instance.BonusesCapchured = captured;
+		PlaygroundController.Instance.LifesLeft = lives;
+		Assert.Equal(stars, LevelsController.Instance.CountStarsForLevel());
+	}
+
+	[Fact]
+	public void LevelProgressIsSavedLoadedAndLaysOutTheSelect()
+	{
+		GameScene.Build();
+		LevelsController lc = LevelsController.Instance;
+		LevelSettings[] levels = lc.Levels.Select(l => l.GetComponent<LevelSettings>()).ToArray();
+		levels[1].Settings.Speed = 10.1;
+		levels[1].Settings.Stars = 3;
+		lc.SaveLevels();
+		Assert.Contains("\"Level 2\"", PlayerPrefs.GetString("Settings"));
+		levels[0].Settings.LevelName = "Changed";
+		levels[1].Settings.Speed = 1;
+		lc.LoadLevels();
+		Assert.Equal("Tutorial", levels[0].Settings.LevelName);
+		Assert.Equal(10.1, levels[1].Settings.Speed);
+		Assert.Equal(3.0, levels[1].Settings.Stars);
+
+		// Finishing Level 2 keeps its result and enables Level 3; finishing the last enables nothing more.
+		LevelsController.LevelPref done = levels[1].Settings;
+		done.Stars = 4;
+		done.Enable = 1;
+		done.Closed = 0;
+		lc.SaveToLevel(done);
+		Assert.Equal(4.0, levels[1].Settings.Stars);
+		Assert.Equal(1.0, levels[2].Settings.Enable);
+		Assert.Equal(0.0, levels[0].Settings.Stars);
+		lc.SaveToLevel(levels[2].Settings);
+		lc.SaveLevels();
+		string saved = PlayerPrefs.GetString("Settings");
+
+		// Level 2 is the last enabled, open one: centred, Tutorial waits left, Level 3 (still locked) right.
+		var scene = GameScene.Build();
+		PlayerPrefs.SetString("Settings", saved);
+		scene.Wait(2);
+		scene.Tap("Arcade");
+		Assert.Equal(new[] { -16f, 0f, 16f }, LevelsController.Instance.Levels.Select(l => l.transform.position.x));
+		Assert.Equal(1, LevelsController.Instance.Currentlevel);
+	}
+
+	[Theory]
+	[InlineData(true, false, true, false, false, C.SideJumpLeft)]
+	[InlineData(false, true, false, true, false, C.SideJumpRight)]
+	[InlineData(true, false, false, true, false, C.IndiGrabLeft)]
+	[InlineData(false, true, true, false, false, C.IndiGrabRight)]
+	[InlineData(true, false, true, true, false, C.FrontFlip)]
+	[InlineData(false, true, true, true, false, C.FrontFlip)]
+	[InlineData(true, false, false, false, false, C.SideGrabLeft)]
+	[InlineData(false, true, false, false, false, C.SideGrabRight)]
+	[InlineData(true, false, false, false, true, C.none)]
+	public void ButtonCombinations(bool left, bool right, bool jumpLeft, bool jumpRight, bool counter, C expected)
+	{
+		GameScene.Build();
+		ButtonParser bp = ButtonParser.Instance;
+		bp.LeftBtn = left;
+		bp.RightBtn = right;
+		bp.JmpLeftBtn = jumpLeft;
+		bp.JmpRightBtn = jumpRight;
+		bp.Counter = counter;
+		bp.Process();
+		bp.Process();
+		Assert.Equal(expected, bp.LastCombination);
+		// Only changes are logged: holding the same buttons adds nothing more.
+		Assert.Equal(expected == C.none ? new C[0] : new[] { expected }, bp.CombiList);
+	}
+
+	[Fact]
+	public void SpeedRisesToMaxStopsWhenDownAndDrops()
+	{
+		var scene = Ride();
+		TrackCntr tc = TrackCntr.Instance;
+		PlayerCntr pl = PlayerCntr.Instance;
+		float s = tc.Speed;
+		scene.Wait(1);
+		Assert.Equal(s + 1.5f, tc.Speed, 2);
+		tc.Speed = tc.MaxSpeed - 0.001f;
+		scene.Wait(0.1f);
+		Assert.Equal(tc.MaxSpeed, tc.Speed);
+
+		tc.Speed = 4;
+		pl.isFallen = true;
+		scene.Wait(0.2f);
+		Assert.Equal(4f, tc.Speed);
+		pl.isFallen = false;
+
+		// Ice halves the speed, which then holds until the ice is left (0.99 s).
+		tc.Speed = 8;
+		pl.SlowDown();
+		Assert.Equal(4f, tc.Speed);
+		scene.Wait(0.5f);
+		Assert.Equal(4f, tc.Speed);
+		scene.Wait(0.6f);
+		Assert.False(pl.isOnIce);
+		Assert.True(tc.Speed > 4.1f);
+
+		tc.Speed = 10;
+		tc.DecraiceSpeed(3);
+		Assert.Equal(7f, tc.Speed);
+		tc.DecraiceSpeed(3.5f);
+		Assert.Equal(3.5f, tc.Speed);
+		tc.DecraiceSpeed(2);
+		Assert.Equal(0f, tc.Speed);
+	}
+
+	[Fact]
+	public void LivesAreLostAndWon()
+	{
+		// Free ride: the label follows at once; no lives left ends the run on the win board.
+		var scene = Ride();
+		PlaygroundController pc = PlaygroundController.Instance;
+		pc.MinusLife();
+		Assert.Equal(2, pc.LifesLeft);
+		Assert.Equal("2", pc.FreeRideLifes.text);
+		Assert.False(pc.Winner);
+
+		// 49 bonuses give no life, the 50th does; then the target is 65.
+		for (int i = 0; i < 49; i++)
+			pc.ScoreUp();
+		scene.Wait(0.5f);
+		Assert.Equal(2, pc.LifesLeft);
+		pc.ScoreUp();
+		scene.Wait(0.5f);
+		Assert.Equal(3, pc.LifesLeft);
+		Assert.Equal("3", pc.FreeRideLifes.text);
+		pc.ScoreUp();
+		Assert.Equal("64", pc.ScoreStarsTxt.text);
+
+		pc.MinusLife();
+		pc.MinusLife();
+		Assert.False(pc.Winner);
+		pc.MinusLife();
+		Assert.True(pc.Winner);
+		Assert.True(pc.WinScreen.activeSelf && pc.WinFreeRideUI.activeSelf);
+
+		// Arcade: a heart empties over 0.3 s before the count drops; the last one loses.
+		scene = Ride(true);
+		pc = PlaygroundController.Instance;
+		pc.MinusLife();
+		scene.Wait(0.2f);
+		Assert.Equal(3, pc.LifesLeft);
+		scene.Wait(0.15f);
+		Assert.Equal(2, pc.LifesLeft);
+		Assert.Equal(0f, pc.Lifes[2].fillAmount);
+		Assert.Equal(1f, pc.Lifes[1].fillAmount);
+		pc.MinusLife();
+		scene.Wait(0.35f);
+		pc.MinusLife();
+		scene.Wait(0.35f);
+		Assert.Equal(0, pc.LifesLeft);
+		Assert.True(pc.Winner);
+		Assert.True(pc.LostArcadeUI.activeSelf);
+		Assert.False(pc.WinArcadeUI.activeSelf);
+	}
+
+	[Theory]
+	[InlineData(9f, 0f, true, 3.15f)]      // fast, whole ramp left: trick, 3.5 x 0.9 high
+	[InlineData(8f, 0f, false, 1.36f)]     // exactly 80%: regular, 1.7 x 0.8
+	[InlineData(9f, 0.75f, false, 1f)]     // fast but only 25% of the ramp left: regular, at least 1
+	public void JumpPadGivesTrickOrRegularJump(float speed, float entryY, bool trick, float height)
+	{
+		var scene = Ride();
+		TrackCntr tc = TrackCntr.Instance;
+		PlayerCntr pl = PlayerCntr.Instance;
+		ObsticleCntr pad = Items(false).First(o => o.type == ObsticleCntr.Type.JumpPad);
+		pad.Init();
+		tc.MaxSpeed = 10;
+		tc.Speed = speed;
+		pl.Player.transform.position = new Vector3(0, entryY, -7);
+		pad.transform.position = new Vector3(0, 0, -7.5f);
+		pad.PlayerIsOnThisJumpPad = true;
+		pad.CheckJumpPad();
+		Assert.True(pl.isOnJumpPad);
+		Assert.False(pl.isJumping);
+		pad.transform.position = new Vector3(0, 0, -11.5f);
+		pad.CheckJumpPad();
+		Assert.True(pl.isJumping);
+		Assert.Equal(trick, pl.IsGoingToJumpTrick);
+		float top = 0;
+		for (int i = 0; i < 60; i++)
+		{
+			scene.Wait(0.01f);
+			top = Mathf.Max(top, pl.Player.transform.position.y);
+		}
+		Assert.Equal(height, top, 2);
+	}
+
+	[Fact]
+	public void TutorialGoalStarsHintAndFinish()
+	{
+		var scene = Ride();
+		TrackCntr tc = TrackCntr.Instance;
+		PlaygroundController pc = PlaygroundController.Instance;
+		scene.Wait(0.1f);
+		Assert.True(tc.Tutorial);
+		int pads = Items(false).Concat(Items(true)).Count(o => o.type == ObsticleCntr.Type.JumpPad);
+		Assert.Equal(4 * pads, tc.TutorialGoal);
+		Assert.True(tc.TutorialGoal > 0);
+
+		// A star counts once.
+		BonusStarsScripts star = Items(false).First(o => o.type == ObsticleCntr.Type.JumpPad).JumppadBonuses[0];
+		int score = pc.ScoreFreeRide;
+		star.Coliding();
+		star.Coliding();
+		Assert.Equal(1, tc.TuttorialCapchured);
+		Assert.Equal(score + 1, pc.ScoreFreeRide);
+		Assert.False(star.gameObject.activeSelf);
+
+		// The hint of the nearest tutorial obstacle ahead, gone once none is ahead.
+		GameObject[] hints = { pc.Obsticletutorial, pc.IceTutorial, pc.JumpFlipTutorial, pc.JumpLefttutorial, pc.JumpRightTutorial, pc.BallTutorial };
+		ObsticleCntr ahead = Items(true).Single();
+		tc.EnableClosestHint = true;
+		scene.Wait(0.02f);
+		Assert.Single(hints, h => h.activeSelf);
+		ahead.transform.position = new Vector3(0, 0, -12);
+		scene.Wait(0.02f);
+		Assert.DoesNotContain(hints, h => h.activeSelf);
+
+		// Back in the pool one star short: no finish; with the goal reached: the table, then a free ride.
+		tc.TuttorialCapchured = tc.TutorialGoal - 1;
+		ahead.transform.position = new Vector3(0, 0, -19);
+		scene.Wait(0.02f);
+		Assert.False(ahead.gameObject.activeSelf);
+		Assert.False(tc.TutorialOver);
+		tc.curdist = 1000;
+		scene.Wait(0.02f);
+		tc.TuttorialCapchured = tc.TutorialGoal;
+		Items(true).Single().transform.position = new Vector3(0, 0, -19);
+		scene.Wait(0.02f);
+		Assert.True(tc.TutorialOver);
+		Assert.True(pc.TutorialOver.activeSelf);
+		Assert.True(pc.Winner);
+		scene.Wait(3.5f);
+		Assert.False(tc.Tutorial);
+		Assert.False(pc.Winner);
+		Assert.Same(tc.FreeRideLevel, tc.Currentsettings);
+		Assert.False(pc.TutorialOver.activeSelf);
+	}
+}
