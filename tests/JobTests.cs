@@ -1,0 +1,327 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// One test a job of JOBS.md: the scene of example/, driven through the frame loop as a player would.
+/// </summary>
+public class JobTests
+{
+	// What the game and the stand-ins print ([music], [sound], [ads]) while `run` runs.
+	static string Out(Action run)
+	{
+		TextWriter old = Console.Out;
+		var w = new StringWriter();
+		Console.SetOut(w);
+		try { run(); }
+		finally { Console.SetOut(old); }
+		return w.ToString();
+	}
+
+	// The menu after the splash; from the seventh launch on, so that a ride is a plain free ride.
+	static GameScene Menu(bool firstLaunch = false)
+	{
+		GameScene s = GameScene.Build();
+		if (!firstLaunch)
+			PlayerPrefs.SetFloat("LaunchCount", 6);
+		s.Wait(2.1f);
+		return s;
+	}
+
+	// Rides on until `done` (at most `max` s): gets up after a fall, and jumps every `jump` tenths of a second if given.
+	static void Ride(GameScene s, Func<bool> done, int jump = 0, float max = 150)
+	{
+		for (int i = 0; i < max * 10 && !done(); i++)
+		{
+			if (PlayerCntr.Instance.isFallen)
+			{
+				s.Wait(1.1f);
+				s.Tap("JumpLeft");
+			}
+			else if (jump > 0 && i % jump == 0)
+				s.Tap("JumpLeft");
+			s.Wait(0.1f);
+		}
+	}
+
+	static bool Won() { return PlaygroundController.Instance.Winner; }
+	static Vector3 At(GameScene s, string name) { return s.Find(name).transform.position; }
+
+	[Fact]
+	public void Job01_SplashThenMenuScalesInWithMusic()
+	{
+		GameScene s = GameScene.Build();
+		s.Wait(1.9f);
+		Assert.True(s.Find("Splash").activeSelf && !s.Find("Menu").activeSelf);
+		string o = Out(() => s.Wait(1.2f));
+		Assert.True(s.Find("Menu").activeSelf && !s.Find("Splash").activeSelf);
+		Assert.Equal(new[] { 1f, 1f, 0.75f }, new[] { s.Find("Vetka_l").transform.localScale.x, s.Find("Vetka_r").transform.localScale.y, s.Find("Name").transform.localScale.x });
+		Assert.Contains("[music] Menu", o);
+	}
+
+	[Fact]
+	public void Job02_ExitDialogNoHidesYesQuitsAfterPoof()
+	{
+		GameScene s = Menu();
+		Assert.Contains("[ads] banner", Out(() => s.Tap("Arcade")));
+		s.Tap("Menu");
+		s.Tap("Exit");
+		s.Wait(0.6f);
+		Assert.True(s.Find("MenuFade").activeSelf && ((RectTransform)s.Find("ExitGame").transform).anchoredPosition.y == -350);
+		s.Tap("ExitNo");
+		s.Tap("ExitYes"); // inside No's 0.3 s: dropped
+		s.Wait(1f);
+		Assert.False(FrameLoop.QuitRequested || s.Find("MenuFade").activeSelf);
+		s.Tap("Exit");
+		s.Wait(0.6f);
+		s.Tap("ExitYes");
+		s.Wait(0.2f);
+		Assert.False(FrameLoop.QuitRequested);
+		s.Wait(0.15f);
+		Assert.True(FrameLoop.QuitRequested);
+	}
+
+	[Fact]
+	public void Job03_SettingsOpenCloseAndBlockerClose()
+	{
+		GameScene s = Menu();
+		var shown = new List<bool>();
+		SettingsPanel.Callback seen = shown.Add;
+		SettingsPanel.OnSettingsShown += seen;
+		try
+		{
+			string o = Out(() =>
+			{
+				s.Call("Settings", "ButtonClickSound.PlaySound");
+				s.Call("SettingsPanel", "SettingsPanel.OpenSettingsPannel");
+				s.Wait(0.3f);
+			});
+			Assert.True(s.Find("Panel").activeSelf && s.Find("Blocker").activeSelf && o.Contains("[sound] Button - Click"));
+			s.Call("SettingsPanel", "SettingsPanel.OpenSettingsPannel");
+			s.Wait(0.3f);
+			Assert.False(s.Find("Panel").activeSelf);
+			s.Call("SettingsPanel", "SettingsPanel.OpenSettingsPannel");
+			s.Wait(0.3f);
+			s.Click("Blocker");
+			s.Wait(0.3f);
+			Assert.False(s.Find("Panel").activeSelf || s.Find("Blocker").activeSelf);
+			Assert.Equal(new[] { true, false, true, false }, shown);
+		}
+		finally
+		{
+			SettingsPanel.OnSettingsShown -= seen;
+		}
+	}
+
+	[Fact]
+	public void Job04_AudioTogglesMuteStoredAndInGameButtons()
+	{
+		GameScene s = GameScene.Build();
+		PlayerPrefs.SetFloat("LaunchCount", 6);
+		PlayerPrefs.SetInt("Music", 0);
+		string o = Out(() =>
+		{
+			s.Wait(2.1f);
+			s.Call("SettingsPanel", "SettingsPanel.OpenSettingsPannel");
+			s.Wait(0.3f);
+		});
+		Assert.True(!o.Contains("[music] Menu") && s.Find("Music").GetComponent<Toggle>().isOn);
+		o = Out(() =>
+		{
+			s.Click("Music");
+			s.Click("Sounds");
+			s.Call("Settings", "ButtonClickSound.PlaySound");
+		});
+		Assert.True(o.Contains("[music] Menu") && !o.Contains("[sound]") && PlayerPrefs.GetInt("Sounds") == 0);
+		s.Tap("FreeRide");
+		s.Wait(1f);
+		s.Tap("PauseBtn");
+		s.Wait(1f);
+		o = Out(() => s.Tap("Music"));
+		Assert.True(o.Contains("[music] stop") && PlayerPrefs.GetInt("Music") == 0);
+	}
+
+	[Fact]
+	public void Job05_LevelSelectFromSavedProgress()
+	{
+		GameScene s = GameScene.Build();
+		PlayerPrefs.SetString("Settings", "[{\"LevelName\":\"Tutorial\",\"Enable\":1,\"Closed\":0,\"Stars\":3},"
+			+ "{\"LevelName\":\"Level 2\",\"Enable\":1,\"Closed\":1},{\"LevelName\":\"Level 3\",\"Enable\":0,\"Closed\":1}]");
+		s.Wait(2.1f);
+		s.Tap("Arcade");
+		Assert.True(!s.Find("Left").activeSelf && s.Find("Tutorial Star 3").GetComponent<Image>().fillAmount == 1 && s.Find("Level 2 Lock").activeSelf);
+		s.Tap("Right");
+		s.Wait(1f);
+		Assert.False(s.Find("Right").GetComponent<BoxCollider2D>().enabled);
+		s.Wait(3.1f);
+		Assert.True(At(s, "Level 2").x == 0 && !s.Find("Level 2 Lock").activeSelf && s.Find("Right").GetComponent<BoxCollider2D>().enabled);
+		Assert.Contains("\"LevelName\":\"Level 2\",\"Enable\":1.0,\"Closed\":0.0", PlayerPrefs.GetString("Settings"));
+		s.Tap("Menu");
+		Assert.True(s.Find("Menu").activeSelf);
+	}
+
+	[Fact]
+	public void Job06_ArcadeLevelWonEnablesAndMovesOnToNext()
+	{
+		GameScene s = Menu();
+		s.Tap("Arcade");
+		s.Tap("Play");
+		Ride(s, Won, jump: 10);
+		s.Wait(1.5f);
+		List<GameObject> levels = LevelsController.Instance.Levels;
+		Assert.True(s.Find("WinArcadeUI").activeInHierarchy && PlaygroundController.Instance.Stars[0].fillAmount == 1);
+		Assert.True(levels[0].GetComponent<LevelSettings>().Settings.Stars > 0 && levels[1].GetComponent<LevelSettings>().Settings.Enable == 1);
+		s.Tap("Arcade");
+		s.Wait(5f);
+		Assert.True(LevelsController.Instance.Currentlevel == 1 && !s.Find("Level 2 Lock").activeSelf);
+	}
+
+	[Fact]
+	public void Job07_FreeRideTimerLivesAndBest()
+	{
+		GameScene s = Menu();
+		s.Tap("FreeRide");
+		Ride(s, () => TrackCntr.Instance.EnableTimer);
+		s.Wait(0.5f);
+		Assert.True(At(s, "PauseBtn").x > -8.9f);
+		int lives = PlaygroundController.Instance.LifesLeft;
+		s.Call("Playground", "PlaygroundController.ScoreUp", "50");
+		s.Wait(0.5f);
+		Assert.Equal(lives + 1, PlaygroundController.Instance.LifesLeft);
+		Ride(s, Won, jump: 10);
+		s.Wait(1f);
+		Assert.True(s.Find("WinFreeRideUI").activeInHierarchy && Math.Abs(TrackCntr.Instance.Timer - 60) < 0.1f);
+		Assert.True(PlayerPrefs.GetInt("BestScore") > 0 && s.Find("HeightScore").activeSelf);
+	}
+
+	[Fact]
+	public void Job08_TutorialOnFirstLaunchThenFreeRide()
+	{
+		GameScene s = Menu(firstLaunch: true);
+		s.Tap("FreeRide");
+		s.Wait(1f);
+		Assert.True(TrackCntr.Instance.Tutorial && s.Find("TutorialLabel").activeSelf);
+		Ride(s, () => s.Find("TutorialOver").activeSelf);
+		Assert.True(TrackCntr.Instance.TuttorialCapchured >= TrackCntr.Instance.TutorialGoal);
+		s.Wait(3.5f);
+		Assert.True(!TrackCntr.Instance.Tutorial && TrackCntr.Instance.Currentsettings == TrackCntr.Instance.FreeRideLevel && s.Find("Playground").activeSelf);
+	}
+
+	[Fact]
+	public void Job09_SteerJumpAndGetUp()
+	{
+		GameScene s = Menu();
+		UnityEngine.Random.InitState(2); // a barrier comes to the middle of the track sooner
+		s.Tap("FreeRide");
+		s.Wait(1f);
+		float x = At(s, "Player").x;
+		s.Hold("SteerLeft");
+		s.Hold("SteerRight");
+		s.Wait(0.5f);
+		Assert.True(At(s, "Player").x > x + 0.5f);
+		s.Release("SteerRight");
+		s.Wait(0.5f);
+		s.Release("SteerLeft");
+		Assert.True(Math.Abs(At(s, "Player").x - x) < 0.1f);
+		s.Tap("JumpLeft");
+		s.Wait(0.2f);
+		Assert.True(At(s, "Player").y > 0.5f);
+		Ride(s, () => PlayerCntr.Instance.isFallen);
+		s.Wait(1.1f);
+		s.Tap("JumpLeft");
+		s.Wait(1f);
+		Assert.True(!PlayerCntr.Instance.isFallen && TrackCntr.Instance.Speed > 0);
+	}
+
+	[Fact]
+	public void Job10_TrickDuringTrickJumpScores()
+	{
+		GameScene s = Menu();
+		s.Tap("FreeRide");
+		Ride(s, () => PlayerCntr.Instance.IsGoingToJumpTrick);
+		float score = TrackCntr.Instance.AllScoreFreRide;
+		s.Hold("SteerLeft");
+		s.Wait(0.1f);
+		s.Release("SteerLeft");
+		s.Wait(1.5f);
+		Assert.True(TrackCntr.Instance.AllScoreFreRide - score > 100);
+		Assert.Equal("SideGrabLeft", s.Find("Rez").GetComponent<Text>().text);
+	}
+
+	[Fact]
+	public void Job11_PauseFreezesAndResumes()
+	{
+		GameScene s = Menu();
+		s.Tap("FreeRide");
+		Ride(s, () => TrackCntr.Instance.EnableTimer);
+		s.Tap("JumpLeft");
+		s.Wait(0.1f);
+		s.Tap("PauseBtn");
+		float y = At(s, "Player").y, z = At(s, "Stripe 1").z, dist = TrackCntr.Instance.AllDistOnTrack;
+		s.Wait(1f);
+		Assert.True(At(s, "Player").y == y && At(s, "Stripe 1").z == z && TrackCntr.Instance.AllDistOnTrack == dist);
+		Assert.True(At(s, "PauseBtn").x > -5);
+		s.Tap("PauseBtn");
+		s.Wait(1f);
+		Assert.True(TrackCntr.Instance.AllDistOnTrack > dist && At(s, "Player").y != y);
+	}
+
+	[Fact]
+	public void Job12_BoardRestartSameModeMenuLeavesAd()
+	{
+		GameScene s = Menu();
+		s.Tap("Arcade");
+		s.Tap("Play");
+		Ride(s, Won);
+		string o = Out(() => s.Wait(1.5f));
+		Assert.True(s.Find("LostArcadeUI").activeInHierarchy && o.Contains("[ads] fullscreen"));
+		s.Tap("Restart");
+		Assert.True(s.Find("ArcadeUI").activeInHierarchy && !s.Find("WinScreen").activeSelf && PlaygroundController.Instance.LifesLeft == 3);
+		Ride(s, Won);
+		s.Wait(1.5f);
+		s.Tap("Menu");
+		Assert.True(s.Find("Menu").activeSelf && !s.Find("Playground").activeSelf);
+	}
+
+	[Fact]
+	public void Job13_SceneryTreesStripesCameraStartButton()
+	{
+		GameScene s = Menu();
+		string o = Out(() =>
+		{
+			s.Call("FreeRide", "ButtonStart.BreackButton");
+			s.Call("FreeRide", "ButtonStart.BreackButton");
+		});
+		Assert.Single(Regex.Matches(o, @"\[sound\] Break"));
+		s.Tap("FreeRide");
+		s.Wait(0.05f);
+		float w = SnowStripesController.Instance.WaweLength, z = At(s, "Stripe 1").z;
+		Assert.True(w > 0 && Math.Abs(At(s, "Stripe 2").z - z - w) < 0.01f && Math.Abs(z + 11 - w / 2) < 0.01f);
+		Ride(s, () => false, jump: 10, max: 20);
+		Assert.True(At(s, "Stripe 1").z != z && Math.Abs(At(s, "TrackCam").z - PlaygroundController.Instance.CameraMaxZ) < 0.05f);
+		Assert.InRange(SideTreeController.Instance.Counter, 20, 50); // a few pools of 10 for hundreds of trees passed
+	}
+
+	[Fact]
+	public void Job14_TouchesReachHandlersFadeSwallows()
+	{
+		GameScene s = Menu();
+		s.Tap("Exit");
+		s.Wait(0.6f);
+		s.Tap("FreeRide");
+		Assert.True(s.Find("Menu").activeSelf);
+		s.Tap("ExitNo");
+		s.Wait(1f);
+		s.Tap("FreeRide");
+		s.Hold("SteerLeft");
+		Assert.Equal(new List<int> { -1 }, PlayerCntr.Instance.StekDir);
+		s.Release("SteerLeft");
+		Assert.Empty(PlayerCntr.Instance.StekDir);
+	}
+}
