@@ -39,19 +39,13 @@ namespace UnityEngine
 		public void Pause() { isPlaying = false; }
 	}
 
-	// Keeps the parameters set on it; a trigger reads as a true bool and is remembered as LastTrigger.
+	// Keeps the parameters set on it; a trigger is kept as a true bool.
 	public class Animator : Behaviour
 	{
 		Dictionary<string, bool> bools = new Dictionary<string, bool>();
 		Dictionary<string, float> floats = new Dictionary<string, float>();
 
-		public string LastTrigger { get; private set; }
-
-		public void SetTrigger(string name)
-		{
-			bools[name] = true;
-			LastTrigger = name;
-		}
+		public void SetTrigger(string name) { bools[name] = true; }
 
 		public void SetBool(string name, bool value) { bools[name] = value; }
 		public void SetFloat(string name, float value) { floats[name] = value; }

@@ -23,11 +23,7 @@ namespace UnityEngine.Events
 
 namespace UnityEngine.EventSystems
 {
-	public interface IEventSystemHandler
-	{
-	}
-
-	public interface IPointerClickHandler : IEventSystemHandler
+	public interface IPointerClickHandler
 	{
 		void OnPointerClick(PointerEventData eventData);
 	}
