@@ -636,6 +636,8 @@ public class PlaygroundController : BaseController
 	{
         PausePressed = false;
 		Score = 0;
+		ScoreFreeRide = 0;
+		Stars4Life = 50f;
 		ScoreTxt.text = string.Empty;
 		YoureScore.text = string.Empty;
 		FreeRideLifes.text = "3";

@@ -808,6 +808,11 @@ public class TrackCntr : MonoBehaviour
         AllDistOnTrack = 0;
         AllScoreFreRide = 0;
         JumppadCreated = 0;
+        Tutorial = false;
+        if (CurrentTutorial != null)
+        {
+            CurrentTutorial.SetActive(false);
+        }
         TutorialGoal = 0;
         TuttorialCapchured = 0;
         Initialized = false;
