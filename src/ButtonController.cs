@@ -33,10 +33,12 @@ public class ButtonController : InputBase
 		case ButtonType.SteerLeft:
 			PlayerCntr.Instance.StekDir.Add(-1);
 			ButtonParser.Instance.LeftBtn = true;
+			ButtonParser.Instance.Counter = true;
 			break;
 		case ButtonType.SteerRight:
 			PlayerCntr.Instance.StekDir.Add(1);
 			ButtonParser.Instance.RightBtn = true;
+			ButtonParser.Instance.Counter = true;
 			break;
 		case ButtonType.JumpLeft:
 			ButtonParser.Instance.JmpLeftBtn = true;
@@ -76,6 +78,7 @@ public class ButtonController : InputBase
 		switch (Type)
 		{
 		case ButtonType.FreeRide:
+			GetComponent<ButtonStart>().BreackButton();
 			PlaygroundController.Instance.Arcade = false;
 			GameManager.Instance.LayoutTransition(GameManager.Scenes.Playground);
 			break;

@@ -15,6 +15,7 @@ public class ButtonStart : MonoBehaviour {
 	void Start () {
 		BtnAnimator = this.gameObject.GetComponent<SkeletonAnimation>();
 		BtnAnimator.state.Event += HandleEvent;
+		ShakeIt();
 	}
 
 	public void ShakeIt(){    

@@ -13,7 +13,8 @@ public class scoreBoard : MonoBehaviour
 	{
 		Label.text = PlaygroundController.Instance.BestDist.ToString();
 		Vector3 pos = transform.position;
-		pos.z = PlaygroundController.Instance.BestDist - TrackCntr.Instance.AllDistOnTrack;
+		// The rider stands at distance AllDistOnTrack, so the board passes it when the best is reached.
+		pos.z = PlayerCntr.Instance.GetPosition().z + PlaygroundController.Instance.BestDist - TrackCntr.Instance.AllDistOnTrack;
 		transform.position = pos;
 	}
 
