@@ -188,7 +188,7 @@ public class GameScene
 		bs.BreakSound = Clip("Break");
 		Button("Arcade", menu, V(0, -1.6f), BT.Arcade, 3.2f, 1.2f);
 		Button("Exit", menu, V(7.6f, -4.1f), BT.Exit);
-		Make("Settings", menu, V(7.6f, 4.1f), typeof(SpriteRenderer), typeof(ButtonClickSound));
+		GameObject settings = Make("Settings", menu, V(7.6f, 4.1f), typeof(SpriteRenderer), typeof(ButtonClickSound), typeof(Button));
 
 		// The exit dialog slides from anchored y 350 (hidden) to -350 (shown), over the fade.
 		mc.MenuFade = Clear(Make("MenuFade", menu, V(0, 0, -1), typeof(SpriteRenderer), typeof(Fade), typeof(BoxCollider2D)));
@@ -203,6 +203,9 @@ public class GameScene
 
 		GameObject sp = Make("SettingsPanel", menu, V(0, 0, -4), typeof(SettingsPanel));
 		SettingsPanel panel = Get<SettingsPanel>(sp);
+		// The settings button's click plays its sound and opens or closes the panel.
+		Get<Button>(settings).onClick.AddListener(Get<ButtonClickSound>(settings).PlaySound);
+		Get<Button>(settings).onClick.AddListener(panel.OpenSettingsPannel);
 		panel.blocker = Off(Make("Blocker", sp, V(0, 0), typeof(CanvasBlocker)));
 		GameObject pan = Off(Make("Panel", sp, V(0, 0, -1), typeof(RectTransform)), 0);
 		panel.pannel = (RectTransform)pan.transform;
@@ -654,14 +657,33 @@ public class GameScene
 
 	public void Release(string name)
 	{
-		Finger f = fingers.Find(x => x.Name == name && x.Phase != TouchPhase.Ended);
+		Finger f = Held(name);
 		if (f == null)
-		{
-			Say("no finger on " + name);
 			return;
-		}
 		f.Phase = TouchPhase.Ended;
 		Step();
+	}
+
+	// The finger held on NAME moves onto OTHER: NAME gets its exit, OTHER the touch.
+	public void Slide(string name, string other)
+	{
+		Finger f = Held(name);
+		GameObject go = Find(other);
+		if (go == null)
+			Say("no object named " + other);
+		if (f == null || go == null)
+			return;
+		f.Name = other;
+		f.On = go;
+		Step();
+	}
+
+	Finger Held(string name)
+	{
+		Finger f = fingers.Find(x => x.Name == name && x.Phase != TouchPhase.Ended);
+		if (f == null)
+			Say("no finger on " + name);
+		return f;
 	}
 
 	public void Click(string name)

@@ -43,6 +43,11 @@ public static class Program
 		case "tap": scene.Tap(rest); return rest != "";
 		case "hold": scene.Hold(rest); return rest != "";
 		case "release": scene.Release(rest); return rest != "";
+		case "slide":
+			// OTHER may hold spaces: NAME, a touched button's name, is the first word.
+			int at = rest.IndexOf(' ');
+			if (at > 0) scene.Slide(rest.Substring(0, at), rest.Substring(at + 1).Trim());
+			return at > 0;
 		case "click": scene.Click(rest); return rest != "";
 		case "where": Console.WriteLine(scene.Where(rest)); return rest != "";
 		case "show": Console.WriteLine(scene.Show()); return true;

@@ -1,11 +1,26 @@
 // Stand-in for the Unity engine (UnityEngine.UI, UnityEngine.Events, UnityEngine.EventSystems): UI texts,
-// images, toggles, events and pointer clicks.
+// images, buttons, toggles, events and pointer clicks.
 using System.Collections.Generic;
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 
 namespace UnityEngine.Events
 {
+	public delegate void UnityAction();
 	public delegate void UnityAction<T0>(T0 arg0);
+
+	public class UnityEvent
+	{
+		List<UnityAction> listeners = new List<UnityAction>();
+
+		public void AddListener(UnityAction call) { listeners.Add(call); }
+
+		public void Invoke()
+		{
+			foreach (UnityAction call in listeners.ToArray())
+				call();
+		}
+	}
 
 	public class UnityEvent<T0>
 	{
@@ -55,6 +70,14 @@ namespace UnityEngine.UI
 			get { return fill; }
 			set { fill = Mathf.Clamp01(value); }
 		}
+	}
+
+	// A click runs what the scene wires to onClick.
+	public class Button : MonoBehaviour, IPointerClickHandler
+	{
+		public UnityEvent onClick = new UnityEvent();
+
+		public void OnPointerClick(PointerEventData eventData) { onClick.Invoke(); }
 	}
 
 	public class Toggle : MonoBehaviour
