@@ -58,9 +58,9 @@ public class JobTests
 	{
 		GameScene s = GameScene.Build();
 		s.Wait(1.9f);
-		Assert.True(s.Find("Splash").activeSelf && !s.Find("Menu").activeSelf);
+		Assert.True(s.Find("Splash").activeInHierarchy && !s.Find("Menu").activeInHierarchy);
 		string o = Out(() => s.Wait(1.2f));
-		Assert.True(s.Find("Menu").activeSelf && !s.Find("Splash").activeSelf);
+		Assert.True(s.Find("Menu").activeInHierarchy && !s.Find("Splash").activeInHierarchy);
 		Assert.Equal(new[] { 1f, 1f, 0.75f }, new[] { s.Find("Vetka_l").transform.localScale.x, s.Find("Vetka_r").transform.localScale.y, s.Find("Name").transform.localScale.x });
 		Assert.Contains("[music] Menu", o);
 	}
@@ -73,11 +73,11 @@ public class JobTests
 		s.Tap("Menu");
 		s.Tap("Exit");
 		s.Wait(0.6f);
-		Assert.True(s.Find("MenuFade").activeSelf && ((RectTransform)s.Find("ExitGame").transform).anchoredPosition.y == -350);
+		Assert.True(s.Find("MenuFade").activeInHierarchy && ((RectTransform)s.Find("ExitGame").transform).anchoredPosition.y == -350);
 		s.Tap("ExitNo");
 		s.Tap("ExitYes"); // inside No's 0.3 s: dropped
 		s.Wait(1f);
-		Assert.False(FrameLoop.QuitRequested || s.Find("MenuFade").activeSelf);
+		Assert.False(FrameLoop.QuitRequested || s.Find("MenuFade").activeInHierarchy);
 		s.Tap("Exit");
 		s.Wait(0.6f);
 		s.Tap("ExitYes");
@@ -102,15 +102,15 @@ public class JobTests
 				s.Call("SettingsPanel", "SettingsPanel.OpenSettingsPannel");
 				s.Wait(0.3f);
 			});
-			Assert.True(s.Find("Panel").activeSelf && s.Find("Blocker").activeSelf && o.Contains("[sound] Button - Click"));
+			Assert.True(s.Find("Panel").activeInHierarchy && s.Find("Blocker").activeInHierarchy && o.Contains("[sound] Button - Click"));
 			s.Call("SettingsPanel", "SettingsPanel.OpenSettingsPannel");
 			s.Wait(0.3f);
-			Assert.False(s.Find("Panel").activeSelf);
+			Assert.False(s.Find("Panel").activeInHierarchy);
 			s.Call("SettingsPanel", "SettingsPanel.OpenSettingsPannel");
 			s.Wait(0.3f);
 			s.Click("Blocker");
 			s.Wait(0.3f);
-			Assert.False(s.Find("Panel").activeSelf || s.Find("Blocker").activeSelf);
+			Assert.False(s.Find("Panel").activeInHierarchy || s.Find("Blocker").activeInHierarchy);
 			Assert.Equal(new[] { true, false, true, false }, shown);
 		}
 		finally
@@ -155,15 +155,15 @@ public class JobTests
 			+ "{\"LevelName\":\"Level 2\",\"Enable\":1,\"Closed\":1},{\"LevelName\":\"Level 3\",\"Enable\":0,\"Closed\":1}]");
 		s.Wait(2.1f);
 		s.Tap("Arcade");
-		Assert.True(!s.Find("Left").activeSelf && s.Find("Tutorial Star 3").GetComponent<Image>().fillAmount == 1 && s.Find("Level 2 Lock").activeSelf);
+		Assert.True(!s.Find("Left").activeInHierarchy && s.Find("Tutorial Star 3").GetComponent<Image>().fillAmount == 1 && s.Find("Level 2 Lock").activeInHierarchy);
 		s.Tap("Right");
 		s.Wait(1f);
 		Assert.False(s.Find("Right").GetComponent<BoxCollider2D>().enabled);
 		s.Wait(3.1f);
-		Assert.True(At(s, "Level 2").x == 0 && !s.Find("Level 2 Lock").activeSelf && s.Find("Right").GetComponent<BoxCollider2D>().enabled);
+		Assert.True(At(s, "Level 2").x == 0 && !s.Find("Level 2 Lock").activeInHierarchy && s.Find("Right").GetComponent<BoxCollider2D>().enabled);
 		Assert.Contains("\"LevelName\":\"Level 2\",\"Enable\":1.0,\"Closed\":0.0", PlayerPrefs.GetString("Settings"));
 		s.Tap("Menu");
-		Assert.True(s.Find("Menu").activeSelf);
+		Assert.True(s.Find("Menu").activeInHierarchy);
 	}
 
 	[Fact]
@@ -179,7 +179,7 @@ public class JobTests
 		Assert.True(levels[0].GetComponent<LevelSettings>().Settings.Stars > 0 && levels[1].GetComponent<LevelSettings>().Settings.Enable == 1);
 		s.Tap("Arcade");
 		s.Wait(5f);
-		Assert.True(LevelsController.Instance.Currentlevel == 1 && !s.Find("Level 2 Lock").activeSelf);
+		Assert.True(LevelsController.Instance.Currentlevel == 1 && !s.Find("Level 2 Lock").activeInHierarchy);
 	}
 
 	[Fact]
@@ -197,7 +197,7 @@ public class JobTests
 		Ride(s, Won, jump: 10);
 		s.Wait(1f);
 		Assert.True(s.Find("WinFreeRideUI").activeInHierarchy && Math.Abs(TrackCntr.Instance.Timer - 60) < 0.1f);
-		Assert.True(PlayerPrefs.GetInt("BestScore") > 0 && s.Find("HeightScore").activeSelf);
+		Assert.True(PlayerPrefs.GetInt("BestScore") > 0 && s.Find("HeightScore").activeInHierarchy);
 	}
 
 	[Fact]
@@ -206,11 +206,11 @@ public class JobTests
 		GameScene s = Menu(firstLaunch: true);
 		s.Tap("FreeRide");
 		s.Wait(1f);
-		Assert.True(TrackCntr.Instance.Tutorial && s.Find("TutorialLabel").activeSelf);
-		Ride(s, () => s.Find("TutorialOver").activeSelf);
+		Assert.True(TrackCntr.Instance.Tutorial && s.Find("TutorialLabel").activeInHierarchy);
+		Ride(s, () => s.Find("TutorialOver").activeInHierarchy);
 		Assert.True(TrackCntr.Instance.TuttorialCapchured >= TrackCntr.Instance.TutorialGoal);
 		s.Wait(3.5f);
-		Assert.True(!TrackCntr.Instance.Tutorial && TrackCntr.Instance.Currentsettings == TrackCntr.Instance.FreeRideLevel && s.Find("Playground").activeSelf);
+		Assert.True(!TrackCntr.Instance.Tutorial && TrackCntr.Instance.Currentsettings == TrackCntr.Instance.FreeRideLevel && s.Find("Playground").activeInHierarchy);
 	}
 
 	[Fact]
@@ -282,11 +282,11 @@ public class JobTests
 		string o = Out(() => s.Wait(1.5f));
 		Assert.True(s.Find("LostArcadeUI").activeInHierarchy && o.Contains("[ads] fullscreen"));
 		s.Tap("Restart");
-		Assert.True(s.Find("ArcadeUI").activeInHierarchy && !s.Find("WinScreen").activeSelf && PlaygroundController.Instance.LifesLeft == 3);
+		Assert.True(s.Find("ArcadeUI").activeInHierarchy && !s.Find("WinScreen").activeInHierarchy && PlaygroundController.Instance.LifesLeft == 3);
 		Ride(s, Won);
 		s.Wait(1.5f);
 		s.Tap("Menu");
-		Assert.True(s.Find("Menu").activeSelf && !s.Find("Playground").activeSelf);
+		Assert.True(s.Find("Menu").activeInHierarchy && !s.Find("Playground").activeInHierarchy);
 	}
 
 	[Fact]
@@ -315,7 +315,7 @@ public class JobTests
 		s.Tap("Exit");
 		s.Wait(0.6f);
 		s.Tap("FreeRide");
-		Assert.True(s.Find("Menu").activeSelf);
+		Assert.True(s.Find("Menu").activeInHierarchy);
 		s.Tap("ExitNo");
 		s.Wait(1f);
 		s.Tap("FreeRide");

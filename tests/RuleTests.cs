@@ -21,9 +21,11 @@ public class RuleTests
 		return scene;
 	}
 
+	// The track's items (children of Objects): on the track (active) or in the pool.
 	static ObsticleCntr[] Items(bool active)
 	{
-		return TrackCntr.Instance.Objects.GetComponentsInChildren<ObsticleCntr>(true).Where(o => o.gameObject.activeSelf == active).ToArray();
+		Transform t = TrackCntr.Instance.Objects.transform;
+		return Enumerable.Range(0, t.childCount).Select(i => t.GetChild(i).GetComponent<ObsticleCntr>()).Where(o => o.gameObject.activeInHierarchy == active).ToArray();
 	}
 
 	[Theory]
@@ -174,7 +176,7 @@ public class RuleTests
 		Assert.False(pc.Winner);
 		pc.MinusLife();
 		Assert.True(pc.Winner);
-		Assert.True(pc.WinScreen.activeSelf && pc.WinFreeRideUI.activeSelf);
+		Assert.True(pc.WinScreen.activeInHierarchy && pc.WinFreeRideUI.activeInHierarchy);
 
 		// Arcade: a heart empties over 0.3 s before the count drops; the last one loses.
 		scene = Ride(true);
@@ -192,8 +194,8 @@ public class RuleTests
 		scene.Wait(0.35f);
 		Assert.Equal(0, pc.LifesLeft);
 		Assert.True(pc.Winner);
-		Assert.True(pc.LostArcadeUI.activeSelf);
-		Assert.False(pc.WinArcadeUI.activeSelf);
+		Assert.True(pc.LostArcadeUI.activeInHierarchy);
+		Assert.False(pc.WinArcadeUI.activeInHierarchy);
 	}
 
 	[Theory]
@@ -247,23 +249,23 @@ public class RuleTests
 		star.Coliding();
 		Assert.Equal(1, tc.TuttorialCapchured);
 		Assert.Equal(score + 1, pc.ScoreFreeRide);
-		Assert.False(star.gameObject.activeSelf);
+		Assert.False(star.gameObject.activeInHierarchy);
 
 		// The hint of the nearest tutorial obstacle ahead, gone once none is ahead.
 		GameObject[] hints = { pc.Obsticletutorial, pc.IceTutorial, pc.JumpFlipTutorial, pc.JumpLefttutorial, pc.JumpRightTutorial, pc.BallTutorial };
 		ObsticleCntr ahead = Items(true).Single();
 		tc.EnableClosestHint = true;
 		scene.Wait(0.02f);
-		Assert.Single(hints, h => h.activeSelf);
+		Assert.Single(hints, h => h.activeInHierarchy);
 		ahead.transform.position = new Vector3(0, 0, -12);
 		scene.Wait(0.02f);
-		Assert.DoesNotContain(hints, h => h.activeSelf);
+		Assert.DoesNotContain(hints, h => h.activeInHierarchy);
 
 		// Back in the pool one star short: no finish; with the goal reached: the table, then a free ride.
 		tc.TuttorialCapchured = tc.TutorialGoal - 1;
 		ahead.transform.position = new Vector3(0, 0, -19);
 		scene.Wait(0.02f);
-		Assert.False(ahead.gameObject.activeSelf);
+		Assert.False(ahead.gameObject.activeInHierarchy);
 		Assert.False(tc.TutorialOver);
 		tc.curdist = 1000;
 		scene.Wait(0.02f);
@@ -271,12 +273,12 @@ public class RuleTests
 		Items(true).Single().transform.position = new Vector3(0, 0, -19);
 		scene.Wait(0.02f);
 		Assert.True(tc.TutorialOver);
-		Assert.True(pc.TutorialOver.activeSelf);
+		Assert.True(pc.TutorialOver.activeInHierarchy);
 		Assert.True(pc.Winner);
 		scene.Wait(3.5f);
 		Assert.False(tc.Tutorial);
 		Assert.False(pc.Winner);
 		Assert.Same(tc.FreeRideLevel, tc.Currentsettings);
-		Assert.False(pc.TutorialOver.activeSelf);
+		Assert.False(pc.TutorialOver.activeInHierarchy);
 	}
 }

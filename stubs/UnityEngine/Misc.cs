@@ -164,14 +164,13 @@ namespace UnityEngine
 	}
 
 	// AddComponent adds the required component first when the object lacks it.
-	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
 	public sealed class RequireComponent : Attribute
 	{
-		public Type m_Type0;
+		internal readonly Type type;
 
-		public RequireComponent(Type requiredComponent)
+		public RequireComponent(Type type)
 		{
-			m_Type0 = requiredComponent;
+			this.type = type;
 		}
 	}
 }

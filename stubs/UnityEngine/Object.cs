@@ -154,7 +154,7 @@ namespace UnityEngine
 		public Transform transform { get { return tr; } }
 		public int layer { get; set; }
 		public string tag { get; set; } = "Untagged";
-		public bool activeSelf { get; internal set; } = true;
+		internal bool activeSelf = true;
 
 		public bool activeInHierarchy
 		{
@@ -176,22 +176,14 @@ namespace UnityEngine
 			if (typeof(Transform).IsAssignableFrom(type))
 				return tr;   // made with the object (typeof(RectTransform) in the constructor for a RectTransform)
 			foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-				if (GetComponent(r.m_Type0) == null)
-					AddComponent(r.m_Type0);
+				if (!comps.Exists(c => r.type.IsInstanceOfType(c)))
+					AddComponent(r.type);
 			var c = (Component)Activator.CreateInstance(type, true);
 			c.go = this;
 			comps.Add(c);
 			Engine.Register(c);
 			c.Refresh();
 			return c;
-		}
-
-		public Component GetComponent(Type type)
-		{
-			foreach (Component c in comps)
-				if (type.IsInstanceOfType(c))
-					return c;
-			return null;
 		}
 
 		public T GetComponent<T>()
@@ -211,21 +203,22 @@ namespace UnityEngine
 			return list.ToArray();
 		}
 
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+		// The components of the active objects of this tree.
+		public T[] GetComponentsInChildren<T>()
 		{
 			var list = new List<T>();
-			Collect(this, list, includeInactive);
+			Collect(this, list);
 			return list.ToArray();
 		}
 
-		static void Collect<T>(GameObject g, List<T> list, bool includeInactive)
+		static void Collect<T>(GameObject g, List<T> list)
 		{
-			if (includeInactive || g.activeInHierarchy)
+			if (g.activeInHierarchy)
 				foreach (Component c in g.comps)
 					if (c is T t)
 						list.Add(t);
 			foreach (Transform child in g.tr.children)
-				Collect(child.gameObject, list, includeInactive);
+				Collect(child.gameObject, list);
 		}
 	}
 
@@ -239,7 +232,7 @@ namespace UnityEngine
 
 		public T GetComponent<T>() => go.GetComponent<T>();
 
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
+		public T[] GetComponentsInChildren<T>() => go.GetComponentsInChildren<T>();
 
 		// Runs the life cycle calls that the object's state now asks for (scripts only).
 		internal virtual void Refresh()
@@ -262,8 +255,6 @@ namespace UnityEngine
 				Refresh();
 			}
 		}
-
-		public bool isActiveAndEnabled { get { return isEnabled && go.activeInHierarchy; } }
 	}
 
 	public class MonoBehaviour : Behaviour
@@ -298,22 +289,17 @@ namespace UnityEngine
 
 		public static void print(object message) => Debug.Log(message);
 
-		public Coroutine StartCoroutine(IEnumerator routine)
+		public void StartCoroutine(IEnumerator routine)
 		{
-			var co = new Coroutine { owner = this, routine = routine };
 			if (!go.activeInHierarchy)
-				return co;
+				return;
+			var co = new Coroutine { owner = this, routine = routine };
 			Engine.coroutines.Add(co);
 			Engine.Advance(co);
-			return co;
 		}
 	}
 
-	public class YieldInstruction
-	{
-	}
-
-	public sealed class Coroutine : YieldInstruction
+	sealed class Coroutine
 	{
 		internal MonoBehaviour owner;
 		internal IEnumerator routine;
@@ -321,7 +307,7 @@ namespace UnityEngine
 		internal int frame;         // the frame it last yielded in
 	}
 
-	public sealed class WaitForSeconds : YieldInstruction
+	public sealed class WaitForSeconds
 	{
 		internal float seconds;
 

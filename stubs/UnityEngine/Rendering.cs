@@ -68,7 +68,7 @@ namespace UnityEngine
 			get
 			{
 				foreach (Camera c in Engine.cameras)
-					if (c.isActiveAndEnabled && (c.gameObject.tag == "MainCamera" || c.name == "MainCamera"))
+					if (c.enabled && c.gameObject.activeInHierarchy && (c.gameObject.tag == "MainCamera" || c.name == "MainCamera"))
 						return c;
 				return null;
 			}
