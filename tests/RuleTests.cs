@@ -225,7 +225,7 @@ public class RuleTests
 		for (int i = 0; i < 60; i++)
 		{
 			scene.Wait(0.01f);
-			top = Mathf.Max(top, pl.Player.transform.position.y);
+			top = System.Math.Max(top, pl.Player.transform.position.y);
 		}
 		Assert.Equal(height, top, 2);
 	}

@@ -179,7 +179,7 @@ namespace UnityEngine
 				{
 					go.dying = true;
 					Refresh(go);
-					go.transform.SetParent(null);
+					go.transform.parent = null;
 					Kill(go);
 				}
 				else if (o is Component c && !(c is Transform))

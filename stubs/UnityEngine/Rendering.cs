@@ -11,13 +11,13 @@ namespace UnityEngine
 		public int sortingOrder { get; set; }
 
 		// The art is missing: a unit box scaled by the object.
-		public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
+		public Bounds bounds { get { return new Bounds { size = transform.lossyScale }; } }
 	}
 
 	public class SpriteRenderer : Renderer
 	{
 		public Sprite sprite { get; set; }
-		public Color color { get; set; } = Color.white;
+		public Color color { get; set; } = new Color(1, 1, 1, 1);
 	}
 
 	public class MeshRenderer : Renderer

@@ -10,7 +10,7 @@ namespace UnityEngine
 		internal List<Transform> children = new List<Transform>();
 
 		public Vector3 localPosition { get; set; }
-		public Quaternion localRotation { get; set; } = Quaternion.identity;
+		public Quaternion localRotation { get; set; } = new Quaternion(0, 0, 0, 1);
 		public Vector3 localScale { get; set; } = Vector3.one;
 
 		public Vector3 position
@@ -21,8 +21,8 @@ namespace UnityEngine
 
 		public Quaternion rotation
 		{
-			get { return parentTr == null ? localRotation : parentTr.rotation * localRotation; }
-			set { localRotation = parentTr == null ? value : Quaternion.Inverse(parentTr.rotation) * value; }
+			get { return parentTr == null ? localRotation : Quaternion.Multiply(parentTr.rotation, localRotation); }
+			set { localRotation = parentTr == null ? value : Quaternion.Multiply(Quaternion.Inverse(parentTr.rotation), value); }
 		}
 
 		public Vector3 eulerAngles
@@ -36,25 +36,23 @@ namespace UnityEngine
 			get { return parentTr == null ? localScale : Vector3.Scale(parentTr.lossyScale, localScale); }
 		}
 
-		public Vector3 forward { get { return rotation * Vector3.forward; } }
+		public Vector3 forward { get { return rotation.forward; } }
 
+		// A new parent keeps the world position.
 		public Transform parent
 		{
 			get { return parentTr; }
-			set { SetParent(value); }
-		}
-
-		public void SetParent(Transform p, bool worldPositionStays = true)
-		{
-			Vector3 pos = position;
-			if (parentTr != null)
-				parentTr.children.Remove(this);
-			parentTr = p;
-			if (p != null)
-				p.children.Add(this);
-			if (worldPositionStays)
+			set
+			{
+				Vector3 pos = position;
+				if (parentTr != null)
+					parentTr.children.Remove(this);
+				parentTr = value;
+				if (value != null)
+					value.children.Add(this);
 				position = pos;
-			Engine.Refresh(gameObject);
+				Engine.Refresh(gameObject);
+			}
 		}
 
 		public int childCount { get { return children.Count; } }

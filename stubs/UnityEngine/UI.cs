@@ -38,7 +38,7 @@ namespace UnityEngine.UI
 {
 	public class Graphic : MonoBehaviour
 	{
-		public Color color { get; set; } = Color.white;
+		public Color color { get; set; } = new Color(1, 1, 1, 1);
 	}
 
 	public class Text : Graphic
