@@ -11,9 +11,9 @@ namespace UnityEngine
 	public static class Time
 	{
 		internal static double now;
+		internal static int frameCount;
 
 		public static float deltaTime { get; internal set; }
-		public static int frameCount { get; internal set; }
 	}
 
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
@@ -142,20 +142,17 @@ namespace UnityEngine
 		}
 	}
 
-	[AttributeUsage(AttributeTargets.Field)]
 	public sealed class HideInInspector : Attribute
 	{
 	}
 
-	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
 	public sealed class SpaceAttribute : Attribute
 	{
-		public SpaceAttribute(float height = 8)
+		public SpaceAttribute(float height)
 		{
 		}
 	}
 
-	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
 	public sealed class HeaderAttribute : Attribute
 	{
 		public HeaderAttribute(string header)
