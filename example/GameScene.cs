@@ -684,7 +684,7 @@ public class GameScene
 		else if (handlers.Length == 0)
 			Say(name + " takes no clicks");
 		foreach (IPointerClickHandler h in handlers)
-			h.OnPointerClick(new PointerEventData { position = Camera.main.WorldToScreenPoint(go.transform.position) });
+			h.OnPointerClick(new PointerEventData());
 	}
 
 	public void Call(string name, string componentDotMethod, string arg = null)

@@ -73,7 +73,7 @@ public class JobTests
 		s.Tap("Menu");
 		s.Tap("Exit");
 		s.Wait(0.6f);
-		Assert.True(s.Find("MenuFade").activeInHierarchy && ((RectTransform)s.Find("ExitGame").transform).anchoredPosition.y == -350);
+		Assert.True(s.Find("MenuFade").activeInHierarchy && s.Find("ExitGame").transform.localPosition.y == -350);
 		s.Tap("ExitNo");
 		s.Tap("ExitYes"); // inside No's 0.3 s: dropped
 		s.Wait(1f);

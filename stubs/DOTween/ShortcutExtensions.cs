@@ -83,9 +83,10 @@ namespace DG.Tweening
 			return DOTween.Kill(target);
 		}
 
-		public static Tweener DOAnchorPos(this RectTransform t, Vector2 endValue, float duration, bool snapping = false)
+		// Anchors and pivot at the centre: the anchored position is the local x and y.
+		public static Tweener DOAnchorPos(this RectTransform t, Vector2 endValue, float duration)
 		{
-			return ToVector(t, endValue, duration, () => t.anchoredPosition, v => t.anchoredPosition = v, snapping);
+			return ToVector(t, endValue, duration, () => t.localPosition, v => t.localPosition = new Vector3(v.x, v.y, t.localPosition.z));
 		}
 
 		public static Tweener DOFade(this SpriteRenderer r, float endValue, float duration)

@@ -30,13 +30,12 @@ namespace UnityEngine
 
 	public class ParticleSystem : Component
 	{
-		public bool isPlaying { get; private set; }
 		public float startSize { get; set; } = 1;
 		public float playbackSpeed { get; set; } = 1;
 
-		public void Play() { isPlaying = true; }
-		public void Stop() { isPlaying = false; }
-		public void Pause() { isPlaying = false; }
+		public void Play() { }
+		public void Stop() { }
+		public void Pause() { }
 	}
 
 	// Keeps the parameters set on it; a trigger is kept as a true bool.

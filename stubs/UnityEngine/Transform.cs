@@ -71,11 +71,5 @@ namespace UnityEngine
 
 	public sealed class RectTransform : Transform
 	{
-		// Anchors and pivot at the centre: the anchored position is the local x and y.
-		public Vector2 anchoredPosition
-		{
-			get { return localPosition; }
-			set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
-		}
 	}
 }

@@ -13,7 +13,7 @@ namespace UnityEngine.Events
 
 		public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
 
-		public void Invoke(T0 arg0)
+		internal void Invoke(T0 arg0)
 		{
 			foreach (UnityAction<T0> call in listeners.ToArray())
 				call(arg0);
@@ -30,7 +30,6 @@ namespace UnityEngine.EventSystems
 
 	public class PointerEventData
 	{
-		public Vector2 position { get; set; }
 	}
 }
 
