@@ -7,9 +7,9 @@ namespace DG.Tweening
 {
 	public delegate void TweenCallback();
 
-	public enum Ease { Linear, InQuad, OutQuad, InCubic, OutCubic, InOutCubic, InCirc, OutCirc, InBack, OutBack }
+	public enum Ease { InQuad, OutQuad, InCubic, OutCubic, InOutCubic, InCirc, OutCirc, InBack, OutBack }
 
-	public enum LoopType { Restart, Yoyo }
+	public enum LoopType { Yoyo }
 
 	public enum RotateMode { Fast, FastBeyond360 }
 
@@ -19,7 +19,7 @@ namespace DG.Tweening
 		internal float duration, delay;
 		internal Ease ease = Ease.OutQuad;
 		internal int loops = 1;
-		internal LoopType loopType;
+		internal bool yoyo;
 		internal TweenCallback onStart, onComplete;
 		internal Action begin;
 		internal Action<float> apply;
@@ -42,12 +42,12 @@ namespace DG.Tweening
 			}
 			if (pos < 0) pos = 0;
 			if (loops > 0 && pos >= duration * loops - DOTween.Epsilon) {
-				if (apply != null) apply(loopType == LoopType.Yoyo && loops % 2 == 0 ? 0f : 1f);
+				if (apply != null) apply(yoyo && loops % 2 == 0 ? 0f : 1f);
 				return true;
 			}
 			int loop = duration > 0 ? (int)(pos / duration) : 0;
 			float t = duration > 0 ? Math.Min(1f, (float)((pos - loop * duration) / duration)) : 1f;
-			if (loopType == LoopType.Yoyo && loop % 2 == 1) t = 1f - t;
+			if (yoyo && loop % 2 == 1) t = 1f - t;
 			if (apply != null) apply(Evaluate(ease, t));
 			return false;
 		}
@@ -56,7 +56,6 @@ namespace DG.Tweening
 		{
 			const float s = 1.70158f;
 			switch (ease) {
-			case Ease.Linear: return t;
 			case Ease.InQuad: return t * t;
 			case Ease.OutQuad: return -t * (t - 2);
 			case Ease.InCubic: return t * t * t;
@@ -71,15 +70,13 @@ namespace DG.Tweening
 		}
 	}
 
-	public class Tweener : Tween { }
-
 	public static class TweenSettingsExtensions
 	{
-		public static T OnStart<T>(this T t, TweenCallback action) where T : Tween { t.onStart = action; return t; }
-		public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }
-		public static T SetEase<T>(this T t, Ease ease) where T : Tween { t.ease = ease; return t; }
-		public static T SetDelay<T>(this T t, float delay) where T : Tween { t.delay = delay; return t; }
-		public static T SetLoops<T>(this T t, int loops, LoopType loopType = LoopType.Restart) where T : Tween { t.loops = loops; t.loopType = loopType; return t; }
+		public static Tween OnStart(this Tween t, TweenCallback action) { t.onStart = action; return t; }
+		public static Tween OnComplete(this Tween t, TweenCallback action) { t.onComplete = action; return t; }
+		public static Tween SetEase(this Tween t, Ease ease) { t.ease = ease; return t; }
+		public static Tween SetDelay(this Tween t, float delay) { t.delay = delay; return t; }
+		public static Tween SetLoops(this Tween t, int loops, LoopType loopType) { t.loops = loops; t.yoyo = loopType == LoopType.Yoyo; return t; }
 	}
 
 	public static class DOTween
@@ -88,8 +85,9 @@ namespace DG.Tweening
 		static DOTweenComponent runner;
 		static List<Tween> tweens = new List<Tween>();
 
-		internal static T Add<T>(T t, object target, float duration, Action begin, Action<float> apply) where T : Tween
+		internal static Tween Add(object target, float duration, Action begin, Action<float> apply)
 		{
+			var t = new Tween();
 			if (runner == null) {
 				tweens.Clear();
 				runner = new GameObject("[DOTween]").AddComponent<DOTweenComponent>();
@@ -119,23 +117,19 @@ namespace DG.Tweening
 
 		static void Kill(Tween t) { t.killed = true; tweens.Remove(t); }
 
-		internal static int Kill(object target)
+		internal static void Kill(object target)
 		{
-			int n = 0;
 			foreach (Tween t in tweens.ToArray())
-				if (t.target == target) { Kill(t); n++; }
-			return n;
+				if (t.target == target) Kill(t);
 		}
 
-		public static int PauseAll() { foreach (Tween t in tweens) t.paused = true; return tweens.Count; }
-		public static int PlayAll() { foreach (Tween t in tweens) t.paused = false; return tweens.Count; }
+		public static void PauseAll() { foreach (Tween t in tweens) t.paused = true; }
+		public static void PlayAll() { foreach (Tween t in tweens) t.paused = false; }
 
-		public static int Play(object target)
+		public static void Play(object target)
 		{
-			int n = 0;
 			foreach (Tween t in tweens)
-				if (t.target == target && t.paused) { t.paused = false; n++; }
-			return n;
+				if (t.target == target) t.paused = false;
 		}
 	}
 
@@ -147,9 +141,10 @@ namespace DG.Tweening
 
 	public static class DOVirtual
 	{
+		// Nothing scales time here: ignoreTimeScale (two callers pass true) changes nothing.
 		public static Tween DelayedCall(float delay, TweenCallback callback, bool ignoreTimeScale = true)
 		{
-			return DOTween.Add(new Tween(), null, delay, null, null).OnComplete(callback);
+			return DOTween.Add(null, delay, null, null).OnComplete(callback);
 		}
 	}
 }

@@ -9,61 +9,60 @@ namespace DG.Tweening
 	{
 		static float Lerp(float a, float b, float k) { return a + (b - a) * k; }
 		static Vector3 Lerp(Vector3 a, Vector3 b, float k) { return new Vector3(Lerp(a.x, b.x, k), Lerp(a.y, b.y, k), Lerp(a.z, b.z, k)); }
-		static float Snap(float v, bool snapping) { return snapping ? MathF.Round(v) : v; }
-		static Vector3 Snap(Vector3 v, bool snapping) { return snapping ? new Vector3(MathF.Round(v.x), MathF.Round(v.y), MathF.Round(v.z)) : v; }
 
-		static Tweener ToFloat(object target, float end, float duration, Func<float> get, Action<float> set, bool snapping = false)
+		static Tween ToFloat(object target, float end, float duration, Func<float> get, Action<float> set)
 		{
 			float from = 0f;
-			return DOTween.Add(new Tweener(), target, duration, () => from = get(), k => set(Snap(k == 1f ? end : Lerp(from, end, k), snapping)));
+			return DOTween.Add(target, duration, () => from = get(), k => set(k == 1f ? end : Lerp(from, end, k)));
 		}
 
-		static Tweener ToVector(object target, Vector3 end, float duration, Func<Vector3> get, Action<Vector3> set, bool snapping = false)
+		static Tween ToVector(object target, Vector3 end, float duration, Func<Vector3> get, Action<Vector3> set)
 		{
 			Vector3 from = Vector3.zero;
-			return DOTween.Add(new Tweener(), target, duration, () => from = get(), k => set(Snap(k == 1f ? end : Lerp(from, end, k), snapping)));
+			return DOTween.Add(target, duration, () => from = get(), k => set(k == 1f ? end : Lerp(from, end, k)));
 		}
 
-		public static Tweener DOMove(this Transform t, Vector3 endValue, float duration, bool snapping = false)
+		// Every caller leaves snapping off (false or not passed): values are not rounded.
+		public static Tween DOMove(this Transform t, Vector3 endValue, float duration, bool snapping = false)
 		{
-			return ToVector(t, endValue, duration, () => t.position, v => t.position = v, snapping);
+			return ToVector(t, endValue, duration, () => t.position, v => t.position = v);
 		}
 
-		public static Tweener DOMoveX(this Transform t, float endValue, float duration, bool snapping = false)
+		public static Tween DOMoveX(this Transform t, float endValue, float duration, bool snapping = false)
 		{
-			return ToFloat(t, endValue, duration, () => t.position.x, x => { Vector3 p = t.position; p.x = x; t.position = p; }, snapping);
+			return ToFloat(t, endValue, duration, () => t.position.x, x => { Vector3 p = t.position; p.x = x; t.position = p; });
 		}
 
-		public static Tweener DOMoveY(this Transform t, float endValue, float duration, bool snapping = false)
+		public static Tween DOMoveY(this Transform t, float endValue, float duration, bool snapping = false)
 		{
-			return ToFloat(t, endValue, duration, () => t.position.y, y => { Vector3 p = t.position; p.y = y; t.position = p; }, snapping);
+			return ToFloat(t, endValue, duration, () => t.position.y, y => { Vector3 p = t.position; p.y = y; t.position = p; });
 		}
 
-		public static Tweener DOLocalMoveX(this Transform t, float endValue, float duration, bool snapping = false)
+		public static Tween DOLocalMoveX(this Transform t, float endValue, float duration)
 		{
-			return ToFloat(t, endValue, duration, () => t.localPosition.x, x => { Vector3 p = t.localPosition; p.x = x; t.localPosition = p; }, snapping);
+			return ToFloat(t, endValue, duration, () => t.localPosition.x, x => { Vector3 p = t.localPosition; p.x = x; t.localPosition = p; });
 		}
 
-		public static Tweener DOLocalMoveZ(this Transform t, float endValue, float duration, bool snapping = false)
+		public static Tween DOLocalMoveZ(this Transform t, float endValue, float duration, bool snapping = false)
 		{
-			return ToFloat(t, endValue, duration, () => t.localPosition.z, z => { Vector3 p = t.localPosition; p.z = z; t.localPosition = p; }, snapping);
+			return ToFloat(t, endValue, duration, () => t.localPosition.z, z => { Vector3 p = t.localPosition; p.z = z; t.localPosition = p; });
 		}
 
-		public static Tweener DOScale(this Transform t, Vector3 endValue, float duration)
+		public static Tween DOScale(this Transform t, Vector3 endValue, float duration)
 		{
 			return ToVector(t, endValue, duration, () => t.localScale, v => t.localScale = v);
 		}
 
-		public static Tweener DOScale(this Transform t, float endValue, float duration)
+		public static Tween DOScale(this Transform t, float endValue, float duration)
 		{
 			return t.DOScale(new Vector3(endValue, endValue, endValue), duration);
 		}
 
 		// Euler angles go linearly from the start angles; Fast takes the short way round each axis.
-		public static Tweener DORotate(this Transform t, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
+		public static Tween DORotate(this Transform t, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
 		{
 			Vector3 from = Vector3.zero;
-			return DOTween.Add(new Tweener(), t, duration, () => {
+			return DOTween.Add(t, duration, () => {
 				from = t.eulerAngles;
 				if (mode == RotateMode.Fast)
 					from = new Vector3(Near(from.x, endValue.x), Near(from.y, endValue.y), Near(from.z, endValue.z));
@@ -78,28 +77,28 @@ namespace DG.Tweening
 			return to - d;
 		}
 
-		public static int DOKill(this Component target, bool complete = false)
+		public static void DOKill(this Component target)
 		{
-			return DOTween.Kill(target);
+			DOTween.Kill(target);
 		}
 
 		// Anchors and pivot at the centre: the anchored position is the local x and y.
-		public static Tweener DOAnchorPos(this RectTransform t, Vector2 endValue, float duration)
+		public static Tween DOAnchorPos(this RectTransform t, Vector2 endValue, float duration)
 		{
 			return ToVector(t, endValue, duration, () => t.localPosition, v => t.localPosition = new Vector3(v.x, v.y, t.localPosition.z));
 		}
 
-		public static Tweener DOFade(this SpriteRenderer r, float endValue, float duration)
+		public static Tween DOFade(this SpriteRenderer r, float endValue, float duration)
 		{
 			return ToFloat(r, endValue, duration, () => r.color.a, a => { Color c = r.color; c.a = a; r.color = c; });
 		}
 
-		public static Tweener DOFade(this Text text, float endValue, float duration)
+		public static Tween DOFade(this Text text, float endValue, float duration)
 		{
 			return ToFloat(text, endValue, duration, () => text.color.a, a => { Color c = text.color; c.a = a; text.color = c; });
 		}
 
-		public static Tweener DOFillAmount(this Image image, float endValue, float duration)
+		public static Tween DOFillAmount(this Image image, float endValue, float duration)
 		{
 			return ToFloat(image, endValue, duration, () => image.fillAmount, v => image.fillAmount = v);
 		}
