@@ -14,8 +14,10 @@ namespace Spine
 {
 	public class AnimationState
 	{
-		public delegate void TrackEntryEventDelegate(AnimationState state, int trackIndex, Event e);
-		public event TrackEntryEventDelegate Event;
+		public delegate void EventHandler(AnimationState state, int trackIndex, Event evnt);
+
+		// Nothing raises it: the animation art that defines the events is missing.
+		public event EventHandler Event { add { } remove { } }
 
 		Dictionary<int, string> tracks = new Dictionary<int, string>();
 
