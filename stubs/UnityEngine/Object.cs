@@ -153,7 +153,7 @@ namespace UnityEngine
 
 		public Transform transform { get { return tr; } }
 		public int layer { get; set; }
-		public string tag { get; set; } = "Untagged";
+		public string tag { get; set; }
 		internal bool activeSelf = true;
 
 		public bool activeInHierarchy

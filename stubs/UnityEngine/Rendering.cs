@@ -59,7 +59,7 @@ namespace UnityEngine
 	// Orthographic, looking along +z (its rotation is left out).
 	public class Camera : Behaviour
 	{
-		public float orthographicSize { get; set; } = 5;
+		public float orthographicSize { get; set; }
 
 		// The first enabled camera on an active object tagged or named MainCamera.
 		public static Camera main
