@@ -11,9 +11,9 @@ namespace UnityEngine
 	public static class Time
 	{
 		internal static double now;
+		internal static int frameCount;
 
 		public static float deltaTime { get; internal set; }
-		public static int frameCount { get; internal set; }
 	}
 
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
@@ -78,7 +78,7 @@ namespace UnityEngine
 
 		public static int GetInt(string key, int defaultValue = 0) => Data.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
 
-		public static float GetFloat(string key, float defaultValue = 0f) => Data.TryGetValue(key, out object v) && v is float f ? f : defaultValue;
+		public static float GetFloat(string key, float defaultValue) => Data.TryGetValue(key, out object v) && v is float f ? f : defaultValue;
 
 		public static string GetString(string key, string defaultValue = "") => Data.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
 
@@ -142,20 +142,17 @@ namespace UnityEngine
 		}
 	}
 
-	[AttributeUsage(AttributeTargets.Field)]
 	public sealed class HideInInspector : Attribute
 	{
 	}
 
-	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
 	public sealed class SpaceAttribute : Attribute
 	{
-		public SpaceAttribute(float height = 8)
+		public SpaceAttribute(float height)
 		{
 		}
 	}
 
-	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
 	public sealed class HeaderAttribute : Attribute
 	{
 		public HeaderAttribute(string header)
@@ -164,14 +161,13 @@ namespace UnityEngine
 	}
 
 	// AddComponent adds the required component first when the object lacks it.
-	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
 	public sealed class RequireComponent : Attribute
 	{
-		public Type m_Type0;
+		internal readonly Type type;
 
-		public RequireComponent(Type requiredComponent)
+		public RequireComponent(Type type)
 		{
-			m_Type0 = requiredComponent;
+			this.type = type;
 		}
 	}
 }

@@ -11,13 +11,13 @@ namespace UnityEngine
 		public int sortingOrder { get; set; }
 
 		// The art is missing: a unit box scaled by the object.
-		public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
+		public Bounds bounds { get { return new Bounds { size = transform.lossyScale }; } }
 	}
 
 	public class SpriteRenderer : Renderer
 	{
 		public Sprite sprite { get; set; }
-		public Color color { get; set; } = Color.white;
+		public Color color { get; set; } = new Color(1, 1, 1, 1);
 	}
 
 	public class MeshRenderer : Renderer
@@ -30,13 +30,12 @@ namespace UnityEngine
 
 	public class ParticleSystem : Component
 	{
-		public bool isPlaying { get; private set; }
 		public float startSize { get; set; } = 1;
 		public float playbackSpeed { get; set; } = 1;
 
-		public void Play() { isPlaying = true; }
-		public void Stop() { isPlaying = false; }
-		public void Pause() { isPlaying = false; }
+		public void Play() { }
+		public void Stop() { }
+		public void Pause() { }
 	}
 
 	// Keeps the parameters set on it; a trigger is kept as a true bool.
@@ -60,7 +59,7 @@ namespace UnityEngine
 	// Orthographic, looking along +z (its rotation is left out).
 	public class Camera : Behaviour
 	{
-		public float orthographicSize { get; set; } = 5;
+		public float orthographicSize { get; set; }
 
 		// The first enabled camera on an active object tagged or named MainCamera.
 		public static Camera main
@@ -68,7 +67,7 @@ namespace UnityEngine
 			get
 			{
 				foreach (Camera c in Engine.cameras)
-					if (c.isActiveAndEnabled && (c.gameObject.tag == "MainCamera" || c.name == "MainCamera"))
+					if (c.enabled && c.gameObject.activeInHierarchy && (c.gameObject.tag == "MainCamera" || c.name == "MainCamera"))
 						return c;
 				return null;
 			}

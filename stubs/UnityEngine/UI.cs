@@ -28,7 +28,7 @@ namespace UnityEngine.Events
 
 		public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
 
-		public void Invoke(T0 arg0)
+		internal void Invoke(T0 arg0)
 		{
 			foreach (UnityAction<T0> call in listeners.ToArray())
 				call(arg0);
@@ -45,7 +45,6 @@ namespace UnityEngine.EventSystems
 
 	public class PointerEventData
 	{
-		public Vector2 position { get; set; }
 	}
 }
 
@@ -53,7 +52,7 @@ namespace UnityEngine.UI
 {
 	public class Graphic : MonoBehaviour
 	{
-		public Color color { get; set; } = Color.white;
+		public Color color { get; set; } = new Color(1, 1, 1, 1);
 	}
 
 	public class Text : Graphic
