@@ -15,7 +15,7 @@ namespace UnityEngine.Events
 
 		public void AddListener(UnityAction call) { listeners.Add(call); }
 
-		public void Invoke()
+		internal void Invoke()
 		{
 			foreach (UnityAction call in listeners.ToArray())
 				call();
