@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -14,7 +13,7 @@ using Xunit;
 public class JobTests
 {
 	// What the game and the stand-ins print ([music], [sound], [ads]) while `run` runs.
-	static string Out(Action run)
+	internal static string Out(Action run)
 	{
 		TextWriter old = Console.Out;
 		var w = new StringWriter();
@@ -25,7 +24,7 @@ public class JobTests
 	}
 
 	// The menu after the splash; from the seventh launch on, so that a ride is a plain free ride.
-	static GameScene Menu(bool firstLaunch = false)
+	internal static GameScene Menu(bool firstLaunch = false)
 	{
 		GameScene s = GameScene.Build();
 		if (!firstLaunch)
@@ -35,7 +34,7 @@ public class JobTests
 	}
 
 	// Rides on until `done` (at most `max` s): gets up after a fall, and jumps every `jump` tenths of a second if given.
-	static void Ride(GameScene s, Func<bool> done, int jump = 0, float max = 150)
+	internal static void Ride(GameScene s, Func<bool> done, int jump = 0, float max = 150)
 	{
 		for (int i = 0; i < max * 10 && !done(); i++)
 		{
@@ -50,7 +49,7 @@ public class JobTests
 		}
 	}
 
-	static bool Won() { return PlaygroundController.Instance.Winner; }
+	internal static bool Won() { return PlaygroundController.Instance.Winner; }
 	static Vector3 At(GameScene s, string name) { return s.Find(name).transform.position; }
 
 	[Fact]
@@ -58,9 +57,11 @@ public class JobTests
 	{
 		GameScene s = GameScene.Build();
 		s.Wait(1.9f);
-		Assert.True(s.Find("Splash").activeInHierarchy && !s.Find("Menu").activeInHierarchy);
+		Assert.True(s.Find("Splash").activeInHierarchy);
+		Assert.False(s.Find("Menu").activeInHierarchy);
 		string o = Out(() => s.Wait(1.2f));
-		Assert.True(s.Find("Menu").activeInHierarchy && !s.Find("Splash").activeInHierarchy);
+		Assert.True(s.Find("Menu").activeInHierarchy);
+		Assert.False(s.Find("Splash").activeInHierarchy);
 		Assert.Equal(new[] { 1f, 1f, 0.75f }, new[] { s.Find("Vetka_l").transform.localScale.x, s.Find("Vetka_r").transform.localScale.y, s.Find("Name").transform.localScale.x });
 		Assert.Contains("[music] Menu", o);
 	}
@@ -73,11 +74,13 @@ public class JobTests
 		s.Tap("Menu");
 		s.Tap("Exit");
 		s.Wait(0.6f);
-		Assert.True(s.Find("MenuFade").activeInHierarchy && s.Find("ExitGame").transform.localPosition.y == -350);
+		Assert.True(s.Find("MenuFade").activeInHierarchy);
+		Assert.Equal(-350, s.Find("ExitGame").transform.localPosition.y);
 		s.Tap("ExitNo");
 		s.Tap("ExitYes"); // inside No's 0.3 s: dropped
 		s.Wait(1f);
-		Assert.False(FrameLoop.QuitRequested || s.Find("MenuFade").activeInHierarchy);
+		Assert.False(FrameLoop.QuitRequested);
+		Assert.False(s.Find("MenuFade").activeInHierarchy);
 		s.Tap("Exit");
 		s.Wait(0.6f);
 		s.Tap("ExitYes");
@@ -96,21 +99,20 @@ public class JobTests
 		SettingsPanel.OnSettingsShown += seen;
 		try
 		{
-			string o = Out(() =>
-			{
-				s.Call("Settings", "ButtonClickSound.PlaySound");
-				s.Call("SettingsPanel", "SettingsPanel.OpenSettingsPannel");
-				s.Wait(0.3f);
-			});
-			Assert.True(s.Find("Panel").activeInHierarchy && s.Find("Blocker").activeInHierarchy && o.Contains("[sound] Button - Click"));
-			s.Call("SettingsPanel", "SettingsPanel.OpenSettingsPannel");
+			string o = Out(() => s.Click("Settings"));
+			s.Wait(0.3f);
+			Assert.True(s.Find("Panel").activeInHierarchy);
+			Assert.True(s.Find("Blocker").activeInHierarchy);
+			Assert.Contains("[sound] Button - Click", o);
+			s.Click("Settings");
 			s.Wait(0.3f);
 			Assert.False(s.Find("Panel").activeInHierarchy);
-			s.Call("SettingsPanel", "SettingsPanel.OpenSettingsPannel");
+			s.Click("Settings");
 			s.Wait(0.3f);
 			s.Click("Blocker");
 			s.Wait(0.3f);
-			Assert.False(s.Find("Panel").activeInHierarchy || s.Find("Blocker").activeInHierarchy);
+			Assert.False(s.Find("Panel").activeInHierarchy);
+			Assert.False(s.Find("Blocker").activeInHierarchy);
 			Assert.Equal(new[] { true, false, true, false }, shown);
 		}
 		finally
@@ -125,26 +127,27 @@ public class JobTests
 		GameScene s = GameScene.Build();
 		PlayerPrefs.SetFloat("LaunchCount", 6);
 		PlayerPrefs.SetInt("Music", 0);
-		string o = Out(() =>
-		{
-			s.Wait(2.1f);
-			s.Call("SettingsPanel", "SettingsPanel.OpenSettingsPannel");
-			s.Wait(0.3f);
-		});
-		Assert.True(!o.Contains("[music] Menu") && s.Find("Music").GetComponent<Toggle>().isOn);
+		string o = Out(() => s.Wait(2.1f));
+		s.Click("Settings");
+		s.Wait(0.3f);
+		Assert.DoesNotContain("[music] Menu", o);
+		Assert.True(s.Find("Music").GetComponent<Toggle>().isOn);
 		o = Out(() =>
 		{
 			s.Click("Music");
 			s.Click("Sounds");
-			s.Call("Settings", "ButtonClickSound.PlaySound");
+			s.Click("Settings");
 		});
-		Assert.True(o.Contains("[music] Menu") && !o.Contains("[sound]") && PlayerPrefs.GetInt("Sounds") == 0);
+		Assert.Contains("[music] Menu", o);
+		Assert.DoesNotContain("[sound]", o);
+		Assert.Equal(0, PlayerPrefs.GetInt("Sounds"));
 		s.Tap("FreeRide");
 		s.Wait(1f);
 		s.Tap("PauseBtn");
 		s.Wait(1f);
 		o = Out(() => s.Tap("Music"));
-		Assert.True(o.Contains("[music] stop") && PlayerPrefs.GetInt("Music") == 0);
+		Assert.Contains("[music] stop", o);
+		Assert.Equal(0, PlayerPrefs.GetInt("Music"));
 	}
 
 	[Fact]
@@ -155,12 +158,16 @@ public class JobTests
 			+ "{\"LevelName\":\"Level 2\",\"Enable\":1,\"Closed\":1},{\"LevelName\":\"Level 3\",\"Enable\":0,\"Closed\":1}]");
 		s.Wait(2.1f);
 		s.Tap("Arcade");
-		Assert.True(!s.Find("Left").activeInHierarchy && s.Find("Tutorial Star 3").GetComponent<Image>().fillAmount == 1 && s.Find("Level 2 Lock").activeInHierarchy);
+		Assert.False(s.Find("Left").activeInHierarchy);
+		Assert.Equal(1, s.Find("Tutorial Star 3").GetComponent<Image>().fillAmount);
+		Assert.True(s.Find("Level 2 Lock").activeInHierarchy);
 		s.Tap("Right");
 		s.Wait(1f);
 		Assert.False(s.Find("Right").GetComponent<BoxCollider2D>().enabled);
 		s.Wait(3.1f);
-		Assert.True(At(s, "Level 2").x == 0 && !s.Find("Level 2 Lock").activeInHierarchy && s.Find("Right").GetComponent<BoxCollider2D>().enabled);
+		Assert.Equal(0, At(s, "Level 2").x);
+		Assert.False(s.Find("Level 2 Lock").activeInHierarchy);
+		Assert.True(s.Find("Right").GetComponent<BoxCollider2D>().enabled);
 		Assert.Contains("\"LevelName\":\"Level 2\",\"Enable\":1.0,\"Closed\":0.0", PlayerPrefs.GetString("Settings"));
 		s.Tap("Menu");
 		Assert.True(s.Find("Menu").activeInHierarchy);
@@ -175,29 +182,44 @@ public class JobTests
 		Ride(s, Won, jump: 10);
 		s.Wait(1.5f);
 		List<GameObject> levels = LevelsController.Instance.Levels;
-		Assert.True(s.Find("WinArcadeUI").activeInHierarchy && PlaygroundController.Instance.Stars[0].fillAmount == 1);
-		Assert.True(levels[0].GetComponent<LevelSettings>().Settings.Stars > 0 && levels[1].GetComponent<LevelSettings>().Settings.Enable == 1);
+		TrackCntr tc = TrackCntr.Instance;
+		Assert.True(tc.BonusesCapchured > 0);
+		Assert.Equal(tc.BonusesCapchured / (float)tc.Currentsettings.Settings.BonusCount, tc.ScoreImg.fillAmount, 2);
+		Assert.True(s.Find("WinArcadeUI").activeInHierarchy);
+		Assert.Equal(1, PlaygroundController.Instance.Stars[0].fillAmount);
+		Assert.True(levels[0].GetComponent<LevelSettings>().Settings.Stars > 0);
+		Assert.Equal(1, levels[1].GetComponent<LevelSettings>().Settings.Enable);
 		s.Tap("Arcade");
 		s.Wait(5f);
-		Assert.True(LevelsController.Instance.Currentlevel == 1 && !s.Find("Level 2 Lock").activeInHierarchy);
+		Assert.Equal(1, LevelsController.Instance.Currentlevel);
+		Assert.False(s.Find("Level 2 Lock").activeInHierarchy);
 	}
 
 	[Fact]
 	public void Job07_FreeRideTimerLivesAndBest()
 	{
-		GameScene s = Menu();
+		GameScene s = GameScene.Build();
+		PlayerPrefs.SetFloat("LaunchCount", 6);
+		PlayerPrefs.SetInt("BestDist", 200);
+		s.Wait(2.1f);
 		s.Tap("FreeRide");
 		Ride(s, () => TrackCntr.Instance.EnableTimer);
 		s.Wait(0.5f);
 		Assert.True(At(s, "PauseBtn").x > -8.9f);
 		int lives = PlaygroundController.Instance.LifesLeft;
-		s.Call("Playground", "PlaygroundController.ScoreUp", "50");
+		for (int i = 0; i < 50; i++)
+			PlaygroundController.Instance.ScoreUp(1); // as each animal caught calls it
 		s.Wait(0.5f);
 		Assert.Equal(lives + 1, PlaygroundController.Instance.LifesLeft);
+		// The best-distance board comes down the track and passes the rider (z -7) at the stored best.
+		Ride(s, () => TrackCntr.Instance.AllDistOnTrack >= 200, jump: 10);
+		Assert.Equal(-7 + 200 - TrackCntr.Instance.AllDistOnTrack, At(s, "ScoreBoard(Clone)").z, 1);
 		Ride(s, Won, jump: 10);
 		s.Wait(1f);
-		Assert.True(s.Find("WinFreeRideUI").activeInHierarchy && Math.Abs(TrackCntr.Instance.Timer - 60) < 0.1f);
-		Assert.True(PlayerPrefs.GetInt("BestScore") > 0 && s.Find("HeightScore").activeInHierarchy);
+		Assert.True(s.Find("WinFreeRideUI").activeInHierarchy);
+		Assert.Equal(60, TrackCntr.Instance.Timer, 0.1f);
+		Assert.True(PlayerPrefs.GetInt("BestScore") > 0);
+		Assert.True(s.Find("HeightScore").activeInHierarchy);
 	}
 
 	[Fact]
@@ -206,11 +228,17 @@ public class JobTests
 		GameScene s = Menu(firstLaunch: true);
 		s.Tap("FreeRide");
 		s.Wait(1f);
-		Assert.True(TrackCntr.Instance.Tutorial && s.Find("TutorialLabel").activeInHierarchy);
+		Assert.True(TrackCntr.Instance.Tutorial);
+		Assert.True(s.Find("TutorialLabel").activeInHierarchy);
 		Ride(s, () => s.Find("TutorialOver").activeInHierarchy);
 		Assert.True(TrackCntr.Instance.TuttorialCapchured >= TrackCntr.Instance.TutorialGoal);
 		s.Wait(3.5f);
-		Assert.True(!TrackCntr.Instance.Tutorial && TrackCntr.Instance.Currentsettings == TrackCntr.Instance.FreeRideLevel && s.Find("Playground").activeInHierarchy);
+		PlaygroundController pc = PlaygroundController.Instance;
+		Assert.False(TrackCntr.Instance.Tutorial);
+		Assert.Same(TrackCntr.Instance.FreeRideLevel, TrackCntr.Instance.Currentsettings);
+		Assert.True(s.Find("Playground").activeInHierarchy);
+		// The free ride shows no tutorial hint.
+		Assert.DoesNotContain(new[] { pc.Obsticletutorial, pc.IceTutorial, pc.JumpFlipTutorial, pc.JumpLefttutorial, pc.JumpRightTutorial, pc.BallTutorial }, h => h.activeInHierarchy);
 	}
 
 	[Fact]
@@ -236,7 +264,8 @@ public class JobTests
 		s.Wait(1.1f);
 		s.Tap("JumpLeft");
 		s.Wait(1f);
-		Assert.True(!PlayerCntr.Instance.isFallen && TrackCntr.Instance.Speed > 0);
+		Assert.False(PlayerCntr.Instance.isFallen);
+		Assert.True(TrackCntr.Instance.Speed > 0);
 	}
 
 	[Fact]
@@ -246,12 +275,15 @@ public class JobTests
 		s.Tap("FreeRide");
 		Ride(s, () => PlayerCntr.Instance.IsGoingToJumpTrick);
 		float score = TrackCntr.Instance.AllScoreFreRide;
+		// A jump inside the steer press's 0.15 s hold-off joins it: the indi grab, no side grab first.
 		s.Hold("SteerLeft");
-		s.Wait(0.1f);
+		s.Wait(0.05f);
+		s.Tap("JumpRight");
 		s.Release("SteerLeft");
 		s.Wait(1.5f);
 		Assert.True(TrackCntr.Instance.AllScoreFreRide - score > 100);
-		Assert.Equal("SideGrabLeft", s.Find("Rez").GetComponent<Text>().text);
+		Assert.Equal("IndiGrabLeft", s.Find("Rez").GetComponent<Text>().text);
+		Assert.Equal(new[] { ButtonParser.Combination.IndiGrabLeft }, ButtonParser.Instance.CombiList);
 	}
 
 	[Fact]
@@ -265,11 +297,14 @@ public class JobTests
 		s.Tap("PauseBtn");
 		float y = At(s, "Player").y, z = At(s, "Stripe 1").z, dist = TrackCntr.Instance.AllDistOnTrack;
 		s.Wait(1f);
-		Assert.True(At(s, "Player").y == y && At(s, "Stripe 1").z == z && TrackCntr.Instance.AllDistOnTrack == dist);
+		Assert.Equal(y, At(s, "Player").y);
+		Assert.Equal(z, At(s, "Stripe 1").z);
+		Assert.Equal(dist, TrackCntr.Instance.AllDistOnTrack);
 		Assert.True(At(s, "PauseBtn").x > -5);
 		s.Tap("PauseBtn");
 		s.Wait(1f);
-		Assert.True(TrackCntr.Instance.AllDistOnTrack > dist && At(s, "Player").y != y);
+		Assert.True(TrackCntr.Instance.AllDistOnTrack > dist);
+		Assert.NotEqual(y, At(s, "Player").y);
 	}
 
 	[Fact]
@@ -280,32 +315,45 @@ public class JobTests
 		s.Tap("Play");
 		Ride(s, Won);
 		string o = Out(() => s.Wait(1.5f));
-		Assert.True(s.Find("LostArcadeUI").activeInHierarchy && o.Contains("[ads] fullscreen"));
+		Assert.True(s.Find("LostArcadeUI").activeInHierarchy);
+		Assert.Contains("[ads] fullscreen", o);
 		s.Tap("Restart");
-		Assert.True(s.Find("ArcadeUI").activeInHierarchy && !s.Find("WinScreen").activeInHierarchy && PlaygroundController.Instance.LifesLeft == 3);
+		Assert.True(s.Find("ArcadeUI").activeInHierarchy);
+		Assert.False(s.Find("WinScreen").activeInHierarchy);
+		Assert.Equal(3, PlaygroundController.Instance.LifesLeft);
 		Ride(s, Won);
 		s.Wait(1.5f);
 		s.Tap("Menu");
-		Assert.True(s.Find("Menu").activeInHierarchy && !s.Find("Playground").activeInHierarchy);
+		Assert.True(s.Find("Menu").activeInHierarchy);
+		Assert.False(s.Find("Playground").activeInHierarchy);
 	}
 
 	[Fact]
 	public void Job13_SceneryTreesStripesCameraStartButton()
 	{
 		GameScene s = Menu();
-		string o = Out(() =>
-		{
-			s.Call("FreeRide", "ButtonStart.BreackButton");
-			s.Call("FreeRide", "ButtonStart.BreackButton");
-		});
-		Assert.Single(Regex.Matches(o, @"\[sound\] Break"));
-		s.Tap("FreeRide");
+		SkeletonAnimation start = s.Find("FreeRide").GetComponent<SkeletonAnimation>();
+		Assert.Equal("RozbivTras", start.AnimationName);
+		string o = Out(() => s.Tap("FreeRide"));
+		Assert.Contains("[sound] Break", o);
+		Assert.Equal("Rozlet", start.AnimationName);
 		s.Wait(0.05f);
-		float w = SnowStripesController.Instance.WaweLength, z = At(s, "Stripe 1").z;
-		Assert.True(w > 0 && Math.Abs(At(s, "Stripe 2").z - z - w) < 0.01f && Math.Abs(z + 11 - w / 2) < 0.01f);
+		float w = SnowStripesController.Instance.WaweLength, z = At(s, "Stripe 1").z, cloud = At(s, "Cloud 1").x;
+		Assert.True(w > 0);
+		Assert.Equal(z + w, At(s, "Stripe 2").z, 2);
+		Assert.Equal(w / 2 - 11, z, 2);
 		Ride(s, () => false, jump: 10, max: 20);
-		Assert.True(At(s, "Stripe 1").z != z && Math.Abs(At(s, "TrackCam").z - PlaygroundController.Instance.CameraMaxZ) < 0.05f);
+		Assert.NotEqual(z, At(s, "Stripe 1").z);
+		Assert.NotEqual(cloud, At(s, "Cloud 1").x);
+		Assert.Equal(PlaygroundController.Instance.CameraMaxZ, At(s, "TrackCam").z, 1);
 		Assert.InRange(SideTreeController.Instance.Counter, 20, 50); // a few pools of 10 for hundreds of trees passed
+		// Broken once: a later press only starts the ride.
+		Ride(s, Won, jump: 10);
+		s.Wait(1.5f);
+		s.Tap("Menu");
+		o = Out(() => s.Tap("FreeRide"));
+		Assert.DoesNotContain("[sound] Break", o);
+		Assert.True(s.Find("Playground").activeInHierarchy);
 	}
 
 	[Fact]
@@ -321,7 +369,9 @@ public class JobTests
 		s.Tap("FreeRide");
 		s.Hold("SteerLeft");
 		Assert.Equal(new List<int> { -1 }, PlayerCntr.Instance.StekDir);
-		s.Release("SteerLeft");
+		// A finger that slides off onto the background ends the steering.
+		s.Slide("SteerLeft", "Background");
 		Assert.Empty(PlayerCntr.Instance.StekDir);
+		Assert.False(ButtonParser.Instance.LeftBtn);
 	}
 }

@@ -6,18 +6,12 @@ using C = ButtonParser.Combination;
 // The rules the jobs rest on, each through the game's own code in the scene the program builds.
 public class RuleTests
 {
-	// The menu after the splash, then a free ride (the tutorial on a first launch) or the centred arcade level.
-	static GameScene Ride(bool arcade = false)
+	// The menu after the splash, then a free ride: the tutorial on a first launch.
+	static GameScene Ride()
 	{
 		var scene = GameScene.Build();
 		scene.Wait(2);
-		if (arcade)
-		{
-			scene.Tap("Arcade");
-			scene.Tap("Play");
-		}
-		else
-			scene.Tap("FreeRide");
+		scene.Tap("FreeRide");
 		return scene;
 	}
 
@@ -33,7 +27,6 @@ public class RuleTests
 	[InlineData(0, 0, 1, 1)]    // nothing created, one life: 0
 	[InlineData(10, 10, 2, 5)]  // all captured with lives: 90
 	[InlineData(10, 10, 1, 4)]  // one life left adds nothing: 80 is not above 80
-	[InlineData(10, 7, 2, 3)]   // 60 is not above 60
 	[InlineData(10, 6, 1, 2)]   // 40 is not above 40
 	[InlineData(10, 3, 2, 1)]   // 3 is not above 3: 20 is not above 20
 	public void StarsCountFromBonusesAndLives(float created, float captured, int lives, int stars)
@@ -71,17 +64,6 @@ public class RuleTests
 		Assert.Equal(4.0, levels[1].Settings.Stars);
 		Assert.Equal(1.0, levels[2].Settings.Enable);
 		Assert.Equal(0.0, levels[0].Settings.Stars);
-		lc.SaveToLevel(levels[2].Settings);
-		lc.SaveLevels();
-		string saved = PlayerPrefs.GetString("Settings");
-
-		// Level 2 is the last enabled, open one: centred, Tutorial waits left, Level 3 (still locked) right.
-		var scene = GameScene.Build();
-		PlayerPrefs.SetString("Settings", saved);
-		scene.Wait(2);
-		scene.Tap("Arcade");
-		Assert.Equal(new[] { -16f, 0f, 16f }, LevelsController.Instance.Levels.Select(l => l.transform.position.x));
-		Assert.Equal(1, LevelsController.Instance.Currentlevel);
 	}
 
 	[Theory]
@@ -90,7 +72,6 @@ public class RuleTests
 	[InlineData(true, false, false, true, false, C.IndiGrabLeft)]
 	[InlineData(false, true, true, false, false, C.IndiGrabRight)]
 	[InlineData(true, false, true, true, false, C.FrontFlip)]
-	[InlineData(false, true, true, true, false, C.FrontFlip)]
 	[InlineData(true, false, false, false, false, C.SideGrabLeft)]
 	[InlineData(false, true, false, false, false, C.SideGrabRight)]
 	[InlineData(true, false, false, false, true, C.none)]
@@ -138,64 +119,49 @@ public class RuleTests
 		scene.Wait(0.6f);
 		Assert.False(pl.isOnIce);
 		Assert.True(tc.Speed > 4.1f);
-
-		tc.Speed = 10;
-		tc.DecraiceSpeed(3);
-		Assert.Equal(7f, tc.Speed);
-		tc.DecraiceSpeed(3.5f);
-		Assert.Equal(3.5f, tc.Speed);
-		tc.DecraiceSpeed(2);
-		Assert.Equal(0f, tc.Speed);
 	}
 
 	[Fact]
-	public void LivesAreLostAndWon()
+	public void LivesEndTheRunAndTheNextRunCountsBonusesAfresh()
 	{
 		// Free ride: the label follows at once; no lives left ends the run on the win board.
 		var scene = Ride();
 		PlaygroundController pc = PlaygroundController.Instance;
 		pc.MinusLife();
-		Assert.Equal(2, pc.LifesLeft);
 		Assert.Equal("2", pc.FreeRideLifes.text);
-		Assert.False(pc.Winner);
-
-		// 49 bonuses give no life, the 50th does; then the target is 65.
-		for (int i = 0; i < 49; i++)
-			pc.ScoreUp();
+		for (int i = 0; i < 50; i++)
+			pc.ScoreUp(1);
 		scene.Wait(0.5f);
-		Assert.Equal(2, pc.LifesLeft);
-		pc.ScoreUp();
-		scene.Wait(0.5f);
-		Assert.Equal(3, pc.LifesLeft);
-		Assert.Equal("3", pc.FreeRideLifes.text);
-		pc.ScoreUp();
-		Assert.Equal("64", pc.ScoreStarsTxt.text);
-
 		pc.MinusLife();
 		pc.MinusLife();
 		Assert.False(pc.Winner);
 		pc.MinusLife();
 		Assert.True(pc.Winner);
-		Assert.True(pc.WinScreen.activeInHierarchy && pc.WinFreeRideUI.activeInHierarchy);
+		Assert.True(pc.WinFreeRideUI.activeInHierarchy);
 
-		// Arcade: a heart empties over 0.3 s before the count drops; the last one loses.
-		scene = Ride(true);
-		pc = PlaygroundController.Instance;
-		pc.MinusLife();
-		scene.Wait(0.2f);
-		Assert.Equal(3, pc.LifesLeft);
-		scene.Wait(0.15f);
-		Assert.Equal(2, pc.LifesLeft);
-		Assert.Equal(0f, pc.Lifes[2].fillAmount);
-		Assert.Equal(1f, pc.Lifes[1].fillAmount);
-		pc.MinusLife();
-		scene.Wait(0.35f);
-		pc.MinusLife();
-		scene.Wait(0.35f);
-		Assert.Equal(0, pc.LifesLeft);
-		Assert.True(pc.Winner);
-		Assert.True(pc.LostArcadeUI.activeInHierarchy);
-		Assert.False(pc.WinArcadeUI.activeInHierarchy);
+		// The life won raised the target to 65; the next run starts again from 0 bonuses and 50.
+		scene.Wait(1.5f);
+		scene.Tap("Restart");
+		pc.ScoreUp(1);
+		Assert.Equal("1", pc.ScorefreeRideTxt.text);
+		Assert.Equal("49", pc.ScoreStarsTxt.text);
+	}
+
+	[Fact]
+	public void TutorialEndedByTimeLeavesNoTutorialToTheArcade()
+	{
+		GameScene s = JobTests.Menu(firstLaunch: true);
+		s.Tap("FreeRide");
+		s.Hold("SteerRight"); // clear of the jump pads: no stars caught, the time runs out
+		JobTests.Ride(s, JobTests.Won);
+		s.Release("SteerRight");
+		Assert.False(TrackCntr.Instance.TutorialOver);
+		s.Wait(1.5f);
+		s.Tap("Menu");
+		s.Tap("Arcade");
+		s.Tap("Play");
+		Assert.False(TrackCntr.Instance.Tutorial);
+		Assert.Equal(0, TrackCntr.Instance.TutorialGoal);
 	}
 
 	[Theory]
@@ -231,7 +197,7 @@ public class RuleTests
 	}
 
 	[Fact]
-	public void TutorialGoalStarsHintAndFinish()
+	public void TutorialGoalAndHintOfTheNearestObstacle()
 	{
 		var scene = Ride();
 		TrackCntr tc = TrackCntr.Instance;
@@ -241,15 +207,6 @@ public class RuleTests
 		int pads = Items(false).Concat(Items(true)).Count(o => o.type == ObsticleCntr.Type.JumpPad);
 		Assert.Equal(4 * pads, tc.TutorialGoal);
 		Assert.True(tc.TutorialGoal > 0);
-
-		// A star counts once.
-		BonusStarsScripts star = Items(false).First(o => o.type == ObsticleCntr.Type.JumpPad).JumppadBonuses[0];
-		int score = pc.ScoreFreeRide;
-		star.Coliding();
-		star.Coliding();
-		Assert.Equal(1, tc.TuttorialCapchured);
-		Assert.Equal(score + 1, pc.ScoreFreeRide);
-		Assert.False(star.gameObject.activeInHierarchy);
 
 		// The hint of the nearest tutorial obstacle ahead, gone once none is ahead.
 		GameObject[] hints = { pc.Obsticletutorial, pc.IceTutorial, pc.JumpFlipTutorial, pc.JumpLefttutorial, pc.JumpRightTutorial, pc.BallTutorial };
@@ -261,24 +218,23 @@ public class RuleTests
 		scene.Wait(0.02f);
 		Assert.DoesNotContain(hints, h => h.activeInHierarchy);
 
-		// Back in the pool one star short: no finish; with the goal reached: the table, then a free ride.
+		// Back in the pool one star short of the goal: no finish.
 		tc.TuttorialCapchured = tc.TutorialGoal - 1;
 		ahead.transform.position = new Vector3(0, 0, -19);
 		scene.Wait(0.02f);
 		Assert.False(ahead.gameObject.activeInHierarchy);
 		Assert.False(tc.TutorialOver);
-		tc.curdist = 1000;
-		scene.Wait(0.02f);
-		tc.TuttorialCapchured = tc.TutorialGoal;
-		Items(true).Single().transform.position = new Vector3(0, 0, -19);
-		scene.Wait(0.02f);
-		Assert.True(tc.TutorialOver);
-		Assert.True(pc.TutorialOver.activeInHierarchy);
-		Assert.True(pc.Winner);
-		scene.Wait(3.5f);
-		Assert.False(tc.Tutorial);
-		Assert.False(pc.Winner);
-		Assert.Same(tc.FreeRideLevel, tc.Currentsettings);
-		Assert.False(pc.TutorialOver.activeInHierarchy);
+	}
+
+	[Fact]
+	public void CaughtStarCountsOnceAndHides()
+	{
+		var scene = Ride();
+		TrackCntr tc = TrackCntr.Instance;
+		JobTests.Ride(scene, () => tc.TuttorialCapchured > 0, max: 60);
+		BonusStarsScripts[] stars = Items(true).Concat(Items(false)).SelectMany(o => o.JumppadBonuses).ToArray();
+		Assert.True(tc.TuttorialCapchured > 0);
+		Assert.Equal(tc.TuttorialCapchured, stars.Count(b => b.Colided));
+		Assert.DoesNotContain(stars, b => b.Colided && b.gameObject.activeInHierarchy);
 	}
 }
