@@ -114,6 +114,7 @@ public class LevelsController : BaseController
         // set on them in the scene.
         string setting = PlayerPrefs.GetString("Settings", "0");
         if (setting != "0") LoadLevels(); else print("Load Levels Fail! No Saved data Detected!");
+        LevelsScr.Clear();
         for (int i = 0; i < Levels.Count; i++)
         {
             LevelsScr.Add(Levels[i].GetComponent<LevelSettings>());
@@ -270,9 +271,9 @@ public class LevelsController : BaseController
         // so far. FastBeyond360 lets the angle pass 360.
         Planet.transform.DOKill();
         Planet.transform.DORotate(Planet.transform.eulerAngles + Vector3.forward * 30f, MovingSpeed, RotateMode.FastBeyond360);
-        // Clicked goes up once per move and down when the outgoing panel arrives, so it counts
-        // slides still running.
-        obj.transform.DOMove(new Vector3(-16f, 0, 0), MovingSpeed).OnComplete(() =>
+        // Clicked goes up once per move and down when the outgoing panel arrives or its slide is
+        // stopped, so it counts slides still running.
+        obj.transform.DOMove(new Vector3(-16f, 0, 0), MovingSpeed).OnKill(() =>
         {
             Clicked--;
             if (Clicked < 0) Clicked = 0;
@@ -284,7 +285,7 @@ public class LevelsController : BaseController
         if (MovingSpeed < MovingSpeedLimit) MovingSpeed = MovingSpeedLimit;
         Planet.transform.DOKill();
         Planet.transform.DORotate(Planet.transform.eulerAngles - Vector3.forward * 30f, MovingSpeed, RotateMode.FastBeyond360);
-        obj.transform.DOMove(new Vector3(16f, 0, 0), MovingSpeed).OnComplete(() =>
+        obj.transform.DOMove(new Vector3(16f, 0, 0), MovingSpeed).OnKill(() =>
         {
             Clicked--;
             if (Clicked < 0) Clicked = 0;

@@ -20,7 +20,7 @@ namespace DG.Tweening
 		internal Ease ease = Ease.OutQuad;
 		internal int loops = 1;
 		internal bool yoyo;
-		internal TweenCallback onStart, onComplete;
+		internal TweenCallback onStart, onComplete, onKill;
 		internal Action begin;
 		internal Action<float> apply;
 		internal bool paused, killed, started;
@@ -74,6 +74,8 @@ namespace DG.Tweening
 	{
 		public static Tween OnStart(this Tween t, TweenCallback action) { t.onStart = action; return t; }
 		public static Tween OnComplete(this Tween t, TweenCallback action) { t.onComplete = action; return t; }
+		// Called when the tween ends, completed or killed.
+		public static Tween OnKill(this Tween t, TweenCallback action) { t.onKill = action; return t; }
 		public static Tween SetEase(this Tween t, Ease ease) { t.ease = ease; return t; }
 		public static Tween SetDelay(this Tween t, float delay) { t.delay = delay; return t; }
 		public static Tween SetLoops(this Tween t, int loops, LoopType loopType) { t.loops = loops; t.yoyo = loopType == LoopType.Yoyo; return t; }
@@ -115,7 +117,7 @@ namespace DG.Tweening
 			}
 		}
 
-		static void Kill(Tween t) { t.killed = true; tweens.Remove(t); }
+		static void Kill(Tween t) { t.killed = true; tweens.Remove(t); if (t.onKill != null) t.onKill(); }
 
 		internal static void Kill(object target)
 		{
