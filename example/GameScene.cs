@@ -426,7 +426,7 @@ public class GameScene
 		pl.PlayerStars = Particles("PlayerStars", pl.Player, V(0, 1.8f), false);
 		pl.TrackCastMasck = (1 << Obstacles) | (1 << StarsLayer) | (1 << Bonuses) | (1 << Balls) | (1 << Pads);
 		pl.JumPadCastMask = 1 << Obstacles;
-		pl.BallCastMask = (1 << Obstacles) | (1 << Pads);
+		pl.BallCastMask = (1 << Obstacles) | (1 << Pads) | (1 << Balls);
 		pl.BonusSound = Clip("Bonus");
 		pl.JumpSound = Clip("Jump");
 		pl.FallSound = Clip("Fall");

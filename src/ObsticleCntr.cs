@@ -219,10 +219,10 @@ public class ObsticleCntr : MonoBehaviour {
 
 				if (target.name.Equals("Ball"))
 					ObjectForWay = target.transform.parent.gameObject.GetComponent<ObsticleCntr>();
+				else ObjectForWay = target.GetComponent<ObsticleCntr>();
 
-				if(target.GetComponent<ObsticleCntr>()!=null)
+				if(ObjectForWay!=null)
 				{
-					ObjectForWay = target.GetComponent<ObsticleCntr>();
 
 					if(ObjectForWay.type!=Type.Bonus)
 					{
@@ -492,7 +492,7 @@ public class ObsticleCntr : MonoBehaviour {
 			{
 				GameObject target = hit.collider.gameObject;
 
-			if(target.GetComponent<ObsticleCntr>()!=null)
+			if(target.GetComponent<ObsticleCntr>()!=null || target.name.Equals("Ball"))
 					{
 						ObsticleCntr ObjectForWay;
 

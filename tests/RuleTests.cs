@@ -197,6 +197,27 @@ public class RuleTests
 	}
 
 	[Fact]
+	public void BallDodgesABallAhead()
+	{
+		GameScene scene = JobTests.Menu();
+		scene.Tap("FreeRide");
+		GameObject pooled = Items(false).First(o => o.type == ObsticleCntr.Type.Ball).gameObject;
+		ObsticleCntr ball = Object.Instantiate(pooled).GetComponent<ObsticleCntr>(), ahead = Object.Instantiate(pooled).GetComponent<ObsticleCntr>();
+		foreach (ObsticleCntr b in new[] { ball, ahead })
+		{
+			b.gameObject.SetActive(true);
+			b.transform.localScale = Vector3.one;
+			b.Init();
+		}
+		ball.transform.position = new Vector3(0, 0, 20);
+		ahead.transform.position = new Vector3(0, 0, 25);
+		ball.Process();
+		scene.Wait(1);
+		// Aside by the width of the ball ahead and its own radius.
+		Assert.Equal(ahead.RadiusBall * 2 + ball.RadiusBall, ball.transform.position.x, 3);
+	}
+
+	[Fact]
 	public void TutorialGoalAndHintOfTheNearestObstacle()
 	{
 		var scene = Ride();
