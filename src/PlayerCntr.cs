@@ -378,6 +378,7 @@ public class PlayerCntr : MonoBehaviour
 		NeedJumpAfter = false;
 
 		AnimatingTrick = false;
+		TrickJumpingTimer = 0f;
 
 		PlayerAnim.state.SetAnimation (0, "Fly", false);
 		IsGoingToJumpTrick = true;

@@ -273,6 +273,9 @@ public class JobTests
 	{
 		GameScene s = Menu();
 		s.Tap("FreeRide");
+		// A trick jump with no combination first: the next trick is timed from its own jump's start.
+		Ride(s, () => PlayerCntr.Instance.IsGoingToJumpTrick);
+		Ride(s, () => !PlayerCntr.Instance.isJumping);
 		Ride(s, () => PlayerCntr.Instance.IsGoingToJumpTrick);
 		float score = TrackCntr.Instance.AllScoreFreRide;
 		// A jump inside the steer press's 0.15 s hold-off joins it: the indi grab, no side grab first.
@@ -280,6 +283,9 @@ public class JobTests
 		s.Wait(0.05f);
 		s.Tap("JumpRight");
 		s.Release("SteerLeft");
+		s.Wait(0.03f);
+		// The trick plays over the rest of the rise, not squeezed into its 0.2 s floor.
+		Assert.InRange(PlayerCntr.Instance.PlayerAnim.timeScale, 1f, 1.5f);
 		s.Wait(1.5f);
 		Assert.True(TrackCntr.Instance.AllScoreFreRide - score > 100);
 		Assert.Equal("IndiGrabLeft", s.Find("Rez").GetComponent<Text>().text);
