@@ -280,7 +280,7 @@ public class GameScene
 		for (int i = 0; i < 8; i++)
 		{
 			GameObject s = Make("Stripe " + (i + 1), stripes, V(0, 0, 9 * i), typeof(SpriteRenderer), typeof(Water));
-			s.transform.localScale = V(3, 1, 1);
+			s.transform.localScale = V(9, 1, 1);
 			ssc.Stripes.Add(s);
 			ssc.StripesScr.Add(Get<Water>(s));
 		}
@@ -592,7 +592,7 @@ public class GameScene
 		p.ScoreBoard = Make("ScoreBoard", h, V(3, 0), typeof(SpriteRenderer), typeof(scoreBoard));
 		Get<scoreBoard>(p.ScoreBoard).Label = Label("Label", p.ScoreBoard, V(0, 1.5f));
 		p.Stripe = Make("Stripe", h, V(0, 0), typeof(SpriteRenderer), typeof(Water));
-		p.Stripe.transform.localScale = V(3, 1, 1);
+		p.Stripe.transform.localScale = V(9, 1, 1);
 		return p;
 	}
 

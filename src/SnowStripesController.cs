@@ -19,7 +19,7 @@ public class SnowStripesController : MonoBehaviour
 	
 	private void Start()	{
 		// World width of one stripe, used as the spacing between stripes.
-		WaweLength = Prefab.GetComponent<SpriteRenderer>().bounds.size.x * Prefab.transform.localScale.x;
+		WaweLength = Prefab.GetComponent<SpriteRenderer>().bounds.size.x;
 		GenerateStripes();
 	}
 	

@@ -345,7 +345,7 @@ public class JobTests
 		Assert.Equal("Rozlet", start.AnimationName);
 		s.Wait(0.05f);
 		float w = SnowStripesController.Instance.WaweLength, z = At(s, "Stripe 1").z, cloud = At(s, "Cloud 1").x;
-		Assert.True(w > 0);
+		Assert.Equal(s.Find("Stripe 1").GetComponent<SpriteRenderer>().bounds.size.x, w); // laid edge to edge
 		Assert.Equal(z + w, At(s, "Stripe 2").z, 2);
 		Assert.Equal(w / 2 - 11, z, 2);
 		Ride(s, () => false, jump: 10, max: 20);
