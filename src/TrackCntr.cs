@@ -493,17 +493,17 @@ public class TrackCntr : MonoBehaviour
             if (ItemRef.type == ObsticleCntr.Type.JumpPad)
             {
                 ItemRef.Arrow.GetComponent<SpriteRenderer>().sortingLayerName = "Track";
-                if (gameObject.transform.FindChild("Star") != null)
+                if (g.transform.FindChild("Star") != null)
                 {
-                    gameObject.transform.FindChild("Star").gameObject.SetActive(true);
+                    g.transform.FindChild("Star").gameObject.SetActive(true);
                 }
             }
 
             if (ItemRef.type == ObsticleCntr.Type.Bonus)
             {
-                if (gameObject.transform.FindChild("Tutorial") != null)
+                if (g.transform.FindChild("Tutorial") != null)
                 {
-                    gameObject.transform.FindChild("Tutorial").gameObject.SetActive(false);
+                    g.transform.FindChild("Tutorial").gameObject.SetActive(false);
                 }
 
 
@@ -630,8 +630,9 @@ public class TrackCntr : MonoBehaviour
                 {
                     ItemsToChoose.Add(ItemsPool[0]);
                 }
-                // If every pooled item matches PrewType, or is a Bonus, ItemsToChoose ends up
-                // empty and this index is out of range. Keep the pool varied enough to avoid that.
+                // If every pooled item matches PrewType, or is a Bonus, any item but a Bonus is
+                // taken, whatever its type.
+                if (ItemsToChoose.Count == 0) ItemsToChoose.AddRange(ItemsPool.FindAll(i => i.type != ObsticleCntr.Type.Bonus));
                 int choose = Random.Range(0, ItemsToChoose.Count);
                 g = ItemsToChoose[choose].gameObject;
                 ItemRef = ItemsToChoose[choose];
@@ -646,9 +647,10 @@ public class TrackCntr : MonoBehaviour
             {
                 Initialized = true;
             }
-            // The pool is refilled with a full copy of Prefabs whenever fewer than 3 items are
-            // left, so it keeps growing while items are on screen.
-            if (ItemsPool.Count < 3)
+            // The pool is refilled with a full copy of Prefabs whenever fewer than 3 items other
+            // than bonuses (never taken from it) are left, so it keeps growing while items are on
+            // screen.
+            if (ItemsPool.FindAll(i => i.type != ObsticleCntr.Type.Bonus).Count < 3)
             {
                 CreatePool();
             }
@@ -806,6 +808,7 @@ public class TrackCntr : MonoBehaviour
         TimerUi.text = ((int)TimeForFreeride).ToString();
         BonusesCapchured = 0;
         AllDistOnTrack = 0;
+        curBonusDist = 0;
         AllScoreFreRide = 0;
         JumppadCreated = 0;
         Tutorial = false;

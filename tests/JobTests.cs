@@ -318,6 +318,7 @@ public class JobTests
 	{
 		GameScene s = Menu();
 		s.Tap("Arcade");
+		UnityEngine.Random.InitState(45); // a run whose falls take all three lives
 		s.Tap("Play");
 		Ride(s, Won);
 		string o = Out(() => s.Wait(1.5f));
