@@ -30,12 +30,13 @@ public class CheckPointsController : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Destroys every tracked point, walking from the last index down.
+	/// Destroys every tracked point, walking from the last index down, and empties the list.
 	/// </summary>
 	public void Relese()
 	{
 		for (int i = CheckPoints.Count - 1; i >= 0; i--) {
 			Destroy (CheckPoints [i]);
 		}
+		CheckPoints.Clear();
 	}
 }

@@ -210,13 +210,13 @@ public class PlaygroundController : BaseController
                                 Timetutorial.SetActive(false);
 
                                 // The closest-object hint is enabled only if the tutorial is still
-                                // running when the chain of hints ends, since FinishTutorial may
-                                // have turned it off meanwhile.
+                                // running a second after the chain of hints ends, since
+                                // FinishTutorial may have turned it off meanwhile.
                                 if(TrackCntr.Instance.Tutorial)
                                 {
                                     DOVirtual.DelayedCall(1, () => 
                                     {
-                                        TrackCntr.Instance.EnableClosestHint = true;   
+                                        TrackCntr.Instance.EnableClosestHint = TrackCntr.Instance.Tutorial;   
                                     });
                                 }
 

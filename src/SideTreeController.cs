@@ -251,8 +251,8 @@ public class SideTreeController : MonoBehaviour {
 				if(Trees[i].CheckPozitionZ())	{
 					BackToPool(Trees[i].gameObject);
 				}
-				// Guards against the index having just been removed by BackToPool.
-				if(Trees.Count > 0 && Trees.Count-1>=i)	{
+				// A tree just returned to the pool is skipped, so the next one is not processed twice.
+				else if(Trees.Count > 0 && Trees.Count-1>=i)	{
 					Trees[i].Process();
 				}
 			}
