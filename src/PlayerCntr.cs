@@ -64,9 +64,6 @@ public class PlayerCntr : MonoBehaviour
 		PlayerSpeed = 2.5f;
 		PlayerStars.GetComponent<Renderer> ().sortingLayerName = "Player";
 		PlayerStars.GetComponent<Renderer> ().sortingOrder = 20;
-		for (int i = 0; i < Player.transform.childCount; i++) {
-			Transform tr = Player.transform.GetChild (i);
-		}
 		levelPassed = false;
 		PlayerAnim.state.SetAnimation (0, "Start4", false);
 		LastAnimation = "Start4";
@@ -668,7 +665,6 @@ public class PlayerCntr : MonoBehaviour
 	public void Blinck ()
 	{
 		isBlinking = true;
-		string lastAnim = PlayerAnim.AnimationName;
 		DOVirtual.DelayedCall (1, () => {
 			isBlinking = false;
 		});
@@ -681,7 +677,6 @@ public class PlayerCntr : MonoBehaviour
 
 
 		spoted = Physics.CapsuleCast (sighStart.position, sighEnd.position, 0.35f, transform.forward, out raycastHit, 0.2f, TrackCastMasck);
-		float distance = 0;
 		ObsticleCntr Obs;
 		BonusStarsScripts BSC;
 
@@ -689,7 +684,6 @@ public class PlayerCntr : MonoBehaviour
 			
 			{
 				if (raycastHit.collider.gameObject != null) {
-					distance = raycastHit.distance;
 					GameObject Sawer = raycastHit.collider.gameObject;
 					if (Sawer.name.Equals ("Ball")) {
 						Obs = Sawer.transform.parent.gameObject.GetComponent<ObsticleCntr> ();
@@ -778,6 +772,4 @@ public class PlayerCntr : MonoBehaviour
 		Ice.isOn = isOnIce;
 		MovingTr.isOn = EnableMoovingX;
 	}
-
-	static DG.Tweening.TweenCallback cb;
 }

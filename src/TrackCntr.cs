@@ -95,7 +95,6 @@ public class TrackCntr : MonoBehaviour
 
     public float deepEnd = 60;
 
-    static TweenCallback dq;
     public void Init()
     {
         curdist = 0;
