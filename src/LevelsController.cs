@@ -51,8 +51,7 @@ public class LevelsController : BaseController
         RightBtn.GetComponent<ButtonController>().Init();
         MenuBtn.GetComponent<ButtonController>().Init();
 
-        int need = PlayerPrefs.GetInt("NeedMove", 0);
-        NeedMove = need == 0 ? false : true;
+        NeedMove = PlayerPrefs.GetInt("NeedMove", 0) != 0;
         initLevels();
         // The last index that is enabled and not closed becomes the starting panel. Panels before
         // it wait off-screen at x = -16 and panels after it wait at x = 16.
@@ -168,9 +167,7 @@ public class LevelsController : BaseController
     }
     public void LoadLevels()
     {
-        string settings = PlayerPrefs.GetString("Settings");
-        List<LevelPref> setList = JsonMapper.ToObject<List<LevelPref>>(settings);
-        Settings = setList;
+        Settings = JsonMapper.ToObject<List<LevelPref>>(PlayerPrefs.GetString("Settings"));
         // Saved entries are matched to panels by position, so the saved list must have at least
         // Levels.Count entries in the same order.
         for (int i = 0; i < Levels.Count; i++)
@@ -183,8 +180,7 @@ public class LevelsController : BaseController
     {
         // This maps position to planet angle linearly: x = 28 gives 45 degrees and x = 56 gives
         // 90.
-        float P = (Xcurrent / Xmax) * Rmax;
-        return P;
+        return (Xcurrent / Xmax) * Rmax;
     }
 
     /// <summary>

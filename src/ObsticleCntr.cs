@@ -110,25 +110,20 @@ public class ObsticleCntr : MonoBehaviour {
 			// height.
 			ColiderLength = this.gameObject.GetComponent<BoxCollider>().size.z;
 			CollHeight = this.gameObject.GetComponent<BoxCollider>().size.y;
-			GameObject obj = gameObject.transform.FindChild("Pad").gameObject;
-			SpriteRenderer PadSprite = obj.GetComponent<SpriteRenderer>();
-			Rend = PadSprite.GetComponent<Renderer>();
+			Rend = gameObject.transform.FindChild("Pad").gameObject.GetComponent<SpriteRenderer>();
 			SizeX= this.gameObject.GetComponent<BoxCollider>().size.x;
 			break;
 		case Type.Obsticle:
-			SpriteRenderer obj2 = this.gameObject.GetComponent<SpriteRenderer>();
-			Rend = obj2.GetComponent<Renderer>();
+			Rend = this.gameObject.GetComponent<SpriteRenderer>();
 			SizeX= this.gameObject.GetComponent<BoxCollider>().size.x;
 			break;
 		case Type.Bonus:
 			//bonus support
-			MeshRenderer obj3 = this.gameObject.GetComponent<MeshRenderer>();
-			Rend = obj3;
+			Rend = this.gameObject.GetComponent<MeshRenderer>();
 			SizeX = this.gameObject.GetComponent<BoxCollider>().size.x;
 			break;
 		case Type.Ice:
-			SpriteRenderer obj4 = this.gameObject.GetComponent<SpriteRenderer>();
-			Rend = obj4.GetComponent<SpriteRenderer>();
+			Rend = this.gameObject.GetComponent<SpriteRenderer>();
 			SizeX = Rend.bounds.size.x;
 			break;
 		}
@@ -294,13 +289,13 @@ public class ObsticleCntr : MonoBehaviour {
 		// Reuses a pooled poof effect rather than creating one.
 		int rndPoof = Random.Range(0,TrackCntr.Instance.PrefabsPoof.Count);
 
-		GameObject obj2 = TrackCntr.Instance.PrefabsPoof[rndPoof] as GameObject;
+		GameObject poof = TrackCntr.Instance.PrefabsPoof[rndPoof];
 
-		obj2.transform.position = this.transform.position;
-		obj2.SetActive(true);
-		obj2.GetComponent<ParticleSystem>().Play();
-		obj2.GetComponent<ParticleSystem>().GetComponent<Renderer>().sortingOrder=2;
-		obj2.GetComponent<ParticleSystem>().GetComponent<Renderer>().sortingLayerName="Track";
+		poof.transform.position = this.transform.position;
+		poof.SetActive(true);
+		poof.GetComponent<ParticleSystem>().Play();
+		poof.GetComponent<ParticleSystem>().GetComponent<Renderer>().sortingOrder=2;
+		poof.GetComponent<ParticleSystem>().GetComponent<Renderer>().sortingLayerName="Track";
 		gameObject.SetActive(false);
 	}
 	public void MoveObsticle(float param,float time=0.2f)
@@ -457,7 +452,7 @@ public class ObsticleCntr : MonoBehaviour {
 
 				// Past the ramp, a trick happens only above 80% of max speed with more than 30% of
 				// the ramp height left. Otherwise the jump is a regular one.
-				if(TrackCntr.Instance.GetCurrentSpeed()>TrackCntr.Instance.MaxSpeed*0.8f && LeftToGo>0.3f)
+				if(speed>EdgeSPeed && LeftToGo>0.3f)
 				{
 					print("ACTIVAte JUMP TRick |speed = "+speed+" | Edge= "+EdgeSPeed+" | Left = "+LeftToGo);
 

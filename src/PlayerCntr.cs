@@ -89,7 +89,7 @@ public class PlayerCntr : MonoBehaviour
 			if (speed < 0.7f)
 				speed = 0.7f;
 
-			if (Instance.isJumping) {
+			if (isJumping) {
 				if (speed < 0.8f)
 					speed = 0.5f;
 				else
@@ -759,8 +759,7 @@ public class PlayerCntr : MonoBehaviour
 			else
 				AnimationMoovingCorrectionBonus ();
 		}
-		float els = TrackCntr.Instance.Speed / TrackCntr.Instance.MaxSpeed * 5.5f;
-		PlayerPartcl.playbackSpeed = els;
+		PlayerPartcl.playbackSpeed = TrackCntr.Instance.Speed / TrackCntr.Instance.MaxSpeed * 5.5f;
 
 		if (!isFallen & !isJumping & !isOnJumpPad)
 			PlayerPartcl.startSize = 0.3f;

@@ -153,7 +153,7 @@ public class PlaygroundController : BaseController
                 // free-ride mode.
                 DOVirtual.DelayedCall(3, () => 
     			{
-                    Instance.Arcade = false;
+                    Arcade = false;
     				GameManager.Instance.LayoutTransition(GameManager.Scenes.Playground);
     			});
             });
@@ -465,7 +465,7 @@ public class PlaygroundController : BaseController
     public void ScoreUp(int i = 1)
     {
         AudioController.PlaySound(PlayerCntr.Instance.BonusSound, Vector3.zero);
-        if (!Instance.Arcade) {
+        if (!Arcade) {
             Score += i;
             ScoreFreeRide += i;
             // Remaining bonuses until the next life, shown clamped at zero: with target 50 and
@@ -478,7 +478,7 @@ public class PlaygroundController : BaseController
             ScorefreeRideTxt.text = ScoreFreeRide.ToString();
             // Fill fraction for the life bar; it can exceed 1 briefly before PlusLife resets
             // Score.
-            float currScore = (float)Score / Stars4Life;
+            float currScore = Score / Stars4Life;
             FreeLideLifeStatus.DOFillAmount(currScore, 0.4f).OnComplete(() => { 
                 // Checked after the bar tween ends; reaching Stars4Life fills the bar and grants
                 // the life.
@@ -497,7 +497,7 @@ public class PlaygroundController : BaseController
                 val = 0;
             }
             // Fraction of the level's bonuses collected, e.g. 6 of 20 fills the bar to 0.3.
-            float currScore = (float)TrackCntr.Instance.BonusesCapchured / (float)TrackCntr.Instance.Currentsettings.Settings.BonusCount;
+            float currScore = TrackCntr.Instance.BonusesCapchured / (float)TrackCntr.Instance.Currentsettings.Settings.BonusCount;
             TrackCntr.Instance.ScoreImg.DOFillAmount(currScore, 0.5f);
             ScoreTxt.text = val.ToString();
         }
@@ -512,7 +512,7 @@ public class PlaygroundController : BaseController
 
             Winner = true;
             GuiPlaying.SetActive(false);
-            if (!Instance.Arcade) {
+            if (!Arcade) {
                 // The stored best is re-read rather than trusting the field, then only overwritten
                 // when this run beats it.
                 BestScore = PlayerPrefs.GetInt("BestScore");
@@ -601,9 +601,8 @@ public class PlaygroundController : BaseController
         
         });
 		AudioController.PlaySound(BoardFall);
-		WinBoard.transform.DOMove(new Vector3(0.4f, -3.25f, 0), 0.65f, false).SetDelay(0.2f).SetEase(Ease.InBack).OnStart(() => {
-		}).OnComplete(() => {
-			WinSnow.transform.DOScale(Vector3.one * 1, 0.2f).OnComplete(() => {
+		WinBoard.transform.DOMove(new Vector3(0.4f, -3.25f, 0), 0.65f, false).SetDelay(0.2f).SetEase(Ease.InBack).OnComplete(() => {
+			WinSnow.transform.DOScale(Vector3.one, 0.2f).OnComplete(() => {
 				if (Arcade) {
 				ShowStars(Stars);
 				}
@@ -665,7 +664,7 @@ public class PlaygroundController : BaseController
 
 		// Camera returns to its slow-speed Z and lowest Y so the next run starts from the same
 		// view.
-		TrackCam.transform.position = new Vector3(TrackCam.transform.position.x, 2.45f, CameraMinZ);
+		TrackCam.transform.position = new Vector3(TrackCam.transform.position.x, CameraMinY, CameraMinZ);
 		Mountains.transform.localPosition = MountainsStartPos;
 		HidePause(true, 0);
 		TrackCntr.Instance.Release();

@@ -61,11 +61,10 @@ public class SideTreeController : MonoBehaviour {
 		// count the extra one goes right.
 		for(int i=0;i< StartTrees.Count/2;i++)	{
 			
-			GameObject go = null; 
 			float rndX =Random.Range(-30,-6);
 			// The integer overload excludes the max, so this gives 1 to 60, not 0 to 60.
 			float rndZ =Random.Range(60,0);
-			go = StartTrees[i];
+			GameObject go = StartTrees[i];
 			go.name = "TreeLeftStart " + i;
 			
 			SideTreeScript comp = go.GetComponent<SideTreeScript>();
@@ -75,8 +74,7 @@ public class SideTreeController : MonoBehaviour {
 			TreesPool.Remove(comp);
 			Trees.Add(comp);
 			comp.Init ();
-            Vector3 to = go.transform.position;
-			to = new Vector3(rndX,0,rndZ);
+			Vector3 to = new Vector3(rndX,0,rndZ);
 			go.transform.position = to;
 			
 			comp.ChangeSprite(PrevRndLeft);
@@ -94,10 +92,9 @@ public class SideTreeController : MonoBehaviour {
 		
 		for(int i=StartTrees.Count/2;i< StartTrees.Count;i++)	{
 			
-			GameObject go = null; 
 			float rndX =Random.Range(30,6);
 			float rndZ =Random.Range(60,0);
-			go = StartTrees[i];
+			GameObject go = StartTrees[i];
 			go.name = "TreeRightStart " + i;
 			
 			SideTreeScript comp = go.GetComponent<SideTreeScript>();
@@ -106,8 +103,7 @@ public class SideTreeController : MonoBehaviour {
 			TreesPool.Remove(comp);
 			
 			comp.Init ();
-            Vector3 to = go.transform.position;
-			to = new Vector3(rndX,0,rndZ);
+			Vector3 to = new Vector3(rndX,0,rndZ);
 			go.transform.position = to;
 			
 			comp.ChangeSprite(PrevRndRight);
@@ -129,7 +125,7 @@ public class SideTreeController : MonoBehaviour {
 		// repeated calls.
 		for(int i=0; i< 10;i++)	{
 			Counter++;
-			GameObject go = Instantiate(Prefab) as GameObject;	
+			GameObject go = Instantiate(Prefab);	
 			go.transform.parent = SidesTrack.transform;
 			go.transform.localScale = Vector3.zero;
 			SideTreeScript comp = go.GetComponent<SideTreeScript>();
@@ -145,11 +141,10 @@ public class SideTreeController : MonoBehaviour {
 	
 	private void GenerateLeftItemsOnTrack()	{
 		
-		GameObject go = null; 
 		// Despite the name this is the x position, between -30 and -7.
 		float rndZ =Random.Range(-30,-6);
 		int rand = Random.Range(0,TreesPool.Count);
-		go = TreesPool[rand].gameObject;
+		GameObject go = TreesPool[rand].gameObject;
 		SideTreeScript comp = TreesPool[rand];
 		
 		TreesPool.Remove(comp);
@@ -160,9 +155,8 @@ public class SideTreeController : MonoBehaviour {
 			CreatePool();
 		}
 		comp.Init ();
-        Vector3 to = go.transform.position;
 		// Left items spawn 10 units further back than right items.
-		to = new Vector3(rndZ,0,deepEnd+10);
+		Vector3 to = new Vector3(rndZ,0,deepEnd+10);
 		go.transform.position = to;
 		comp.ChangeSprite(PrevRndLeft);
 		PrevRndLeft = comp.Render.sprite.name;
@@ -190,10 +184,9 @@ public class SideTreeController : MonoBehaviour {
 	
 	private void GenerateRightItemsOnTrack()	{
 		
-		GameObject go = null; 
 		float rndZ =Random.Range(20,6);
 		int rand = Random.Range(0,TreesPool.Count);
-		go = TreesPool[rand].gameObject;
+		GameObject go = TreesPool[rand].gameObject;
 		SideTreeScript comp = TreesPool[rand];
 		
 		TreesPool.Remove(comp);
@@ -237,11 +230,10 @@ public class SideTreeController : MonoBehaviour {
 		Item.transform.localScale = Vector3.one;
 		Trees.Remove(comp);
 		TreesPool.Add(comp);
-		Vector3 tt = Item.transform.position;
-		tt = new Vector3(0,0,deepEnd);
+		Vector3 pos = new Vector3(0,0,deepEnd);
 		// Zero scale means a reused item grows in from nothing when DOScale runs on spawn.
 		Item.transform.localScale = Vector3.zero;
-		Item.transform.position = tt;
+		Item.transform.position = pos;
 	}
 	
 	

@@ -486,7 +486,7 @@ public class TrackCntr : MonoBehaviour
             {
                 for (int i = 0; i < ItemRef.JumppadBonuses.Count; i++)
                 {
-                    ItemRef.JumppadBonuses[i].GetComponent<BonusStarsScripts>().Rend.sortingLayerName = "Track";
+                    ItemRef.JumppadBonuses[i].Rend.sortingLayerName = "Track";
                 }
             }
             if (ItemRef.type == ObsticleCntr.Type.JumpPad)
@@ -532,10 +532,9 @@ public class TrackCntr : MonoBehaviour
                     i.gameObject.SetActive(true);
                 }
             }
-            Vector3 pos = g.transform.position;
             // Pooled items wait hidden at the spawn depth with scale zero, ready to grow in at the
             // next spawn.
-            pos = new Vector3(0, 0, deepEnd);
+            Vector3 pos = new Vector3(0, 0, deepEnd);
             g.transform.localScale = Vector3.zero;
             g.transform.position = pos;
 
@@ -653,8 +652,7 @@ public class TrackCntr : MonoBehaviour
             {
                 CreatePool();
             }
-            Vector3 pos = g.transform.position;
-            pos = new Vector3(pos_x, 0, deepEnd);
+            Vector3 pos;
             if (ItemRef.type == ObsticleCntr.Type.JumpPad || ItemRef.type == ObsticleCntr.Type.Bonus)
             {
                 pos = new Vector3(pos_x2, 0, deepEnd);
@@ -683,10 +681,7 @@ public class TrackCntr : MonoBehaviour
             ItemRef.Init();
             if (ItemRef.type == ObsticleCntr.Type.Ball)
             {
-                float posRand;
-                posRand = 5;
-
-                ItemRef.BallAnim.SetFloat("position", posRand);
+                ItemRef.BallAnim.SetFloat("position", 5);
             }
             // Grow-in time is the ratio of max speed to current speed, capped at 2 s. Example:
             // MaxSpeed 16 at Speed 8 gives about 2 s, and at full speed about 1 s. At Speed 0 the
@@ -887,7 +882,7 @@ public class TrackCntr : MonoBehaviour
                 EnableGenerating = false;
                 EnableTimer = false;
                 PlayerCntr.Instance.Winner();
-                TrackCntr.Instance.DecraiceSpeed(TrackCntr.Instance.GetCurrentSpeed());
+                DecraiceSpeed(GetCurrentSpeed());
                 DOVirtual.DelayedCall(3, delegate ()
                 {
                     PlaygroundController.Instance.LevelCompleate();
@@ -1021,8 +1016,7 @@ public class TrackCntr : MonoBehaviour
             // the loop.
             for (int i = Items.Count - 1; i >= 0; i--)
             {
-                bool BackToPoola = Items[i].CheckPozitionZ();
-                if (BackToPoola)
+                if (Items[i].CheckPozitionZ())
                 {
                     BackToPool(Items[i]);
                 }
