@@ -66,14 +66,14 @@ public class MenuController : BaseController {
           MenuFade.SetActive(param);
           // Shown: fade to half alpha and move the panel to y = -350; hidden: fade to 0 and move
           // to y = 350.
-          float A = param ? 0.5f : 0;
-          int DIr = param ? -1 : 1;
+          float alpha = param ? 0.5f : 0;
+          int dir = param ? -1 : 1;
 
           if (param) {
                MenuFade.SetActive(param);
           }
 
-          MenuFade.GetComponent<SpriteRenderer>().DOFade(A, 0.5f);
+          MenuFade.GetComponent<SpriteRenderer>().DOFade(alpha, 0.5f);
           if (!param) {
 
                // On hide the fade object is switched off at once, before its 0.5 s fade to 0 can
@@ -81,7 +81,7 @@ public class MenuController : BaseController {
                MenuFade.SetActive(param);
           }
 
-          ExitGame.GetComponent<RectTransform>().DOAnchorPos(Vector2.up * (DIr * 350), 0.5f).OnComplete(() => {
+          ExitGame.GetComponent<RectTransform>().DOAnchorPos(Vector2.up * (dir * 350), 0.5f).OnComplete(() => {
                // ExitScreen changes only when the slide finishes, so during the 0.5 s move it
                // still holds the previous state.
                ExitScreen = param;
@@ -123,12 +123,12 @@ public class MenuController : BaseController {
      public void Poof(Vector3 pos) {
           // Picks a random pooled effect; an empty PrefabsPoof makes the index lookup throw.
           int t = UnityEngine.Random.Range(0, PrefabsPoof.Count);
-          GameObject A = PrefabsPoof[t];
-          A.transform.position = pos;
-          A.SetActive(true);
+          GameObject poof = PrefabsPoof[t];
+          poof.transform.position = pos;
+          poof.SetActive(true);
           // Sorting layer and order are set on every use so the burst draws over the interface.
-          A.GetComponent<ParticleSystem>().GetComponent<Renderer>().sortingLayerName = "Interface";
-          A.GetComponent<ParticleSystem>().GetComponent<Renderer>().sortingOrder = 114;
-          A.GetComponent<ParticleSystem>().Play();
+          poof.GetComponent<ParticleSystem>().GetComponent<Renderer>().sortingLayerName = "Interface";
+          poof.GetComponent<ParticleSystem>().GetComponent<Renderer>().sortingOrder = 114;
+          poof.GetComponent<ParticleSystem>().Play();
      }
 }

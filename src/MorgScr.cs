@@ -6,12 +6,12 @@ using Spine.Unity;
 /// Loops the Spine animation named "animation" on track 0 from Start.
 /// </summary>
 public class MorgScr : MonoBehaviour {
-     SkeletonAnimation HippoAnimator;
+     SkeletonAnimation MorgAnimator;
      bool Waved;
 
      private void Start() {
-          HippoAnimator = gameObject.GetComponent<SkeletonAnimation>();
-          HippoAnimator.state.SetAnimation(0, "animation", true);
+          MorgAnimator = gameObject.GetComponent<SkeletonAnimation>();
+          MorgAnimator.state.SetAnimation(0, "animation", true);
      }
      private void Update() {
      }

@@ -57,11 +57,11 @@ public class ObsticleCntr : MonoBehaviour {
 		{
 		case Type.Ball:
 			Scale = Random.Range(0.7f,1f);
-			GameObject chldren = transform.FindChild("Ball").gameObject;
-			MeshRenderer BallRend = chldren.GetComponent<MeshRenderer>();
+			GameObject ball = transform.FindChild("Ball").gameObject;
+			MeshRenderer BallRend = ball.GetComponent<MeshRenderer>();
 			// Radius in world units: collider radius times the child's X scale times the random
 			// Scale, so a 0.5 collider on a 1-scale child at Scale 0.8 gives 0.4 and SizeX 0.8.
-			RadiusBall = chldren.GetComponent<SphereCollider>().radius *chldren.transform.localScale.x * Scale;
+			RadiusBall = ball.GetComponent<SphereCollider>().radius *ball.transform.localScale.x * Scale;
 			SizeX = RadiusBall *2;
 			Rend = BallRend;
 			// Ball draws at order 20 on "Track". The tail and shadow sit one order lower so they
@@ -69,7 +69,7 @@ public class ObsticleCntr : MonoBehaviour {
 			Rend.sortingOrder = 20;
 			Rend.sortingLayerName = "Track";
 
-			MeshRenderer shr = chldren.GetComponent<MeshRenderer>();
+			MeshRenderer shr = ball.GetComponent<MeshRenderer>();
 
 			shr.sortingOrder = Rend.sortingOrder;
 			shr.sortingLayerName = Rend.sortingLayerName;

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class PingvinScr : MonoBehaviour {
 	
-	private SkeletonAnimation HippoAnimator;
+	private SkeletonAnimation PingvinAnimator;
 	
 	private bool Waved=false;
 
@@ -10,17 +10,17 @@ public class PingvinScr : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		// Jump pad penguins loop "animation2", all others loop "animation".
-		HippoAnimator=gameObject.GetComponent<SkeletonAnimation>();
+		PingvinAnimator=gameObject.GetComponent<SkeletonAnimation>();
 		if(!OnJumPad)
 		{
 
-		HippoAnimator.state.SetAnimation(0,"animation",true);
+		PingvinAnimator.state.SetAnimation(0,"animation",true);
 
 		}
 		else
 
 		{
-			HippoAnimator.state.SetAnimation(0,"animation2",true);
+			PingvinAnimator.state.SetAnimation(0,"animation2",true);
 		}
 
 	
@@ -34,8 +34,8 @@ public class PingvinScr : MonoBehaviour {
 		{
 		print(gameObject.name+" wave "+Waved);
 		Waved=true;
-		HippoAnimator.state.AddAnimation(0,"animation2",false,0f);
-		HippoAnimator.state.AddAnimation(0,"animation",true,0f);
+		PingvinAnimator.state.AddAnimation(0,"animation2",false,0f);
+		PingvinAnimator.state.AddAnimation(0,"animation",true,0f);
 		}
 	}
 	

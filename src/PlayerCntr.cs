@@ -684,12 +684,12 @@ public class PlayerCntr : MonoBehaviour
 			
 			{
 				if (raycastHit.collider.gameObject != null) {
-					GameObject Sawer = raycastHit.collider.gameObject;
-					if (Sawer.name.Equals ("Ball")) {
-						Obs = Sawer.transform.parent.gameObject.GetComponent<ObsticleCntr> ();
-						print ("COLIDING WITH BALL " + Sawer.name); 
+					GameObject target = raycastHit.collider.gameObject;
+					if (target.name.Equals ("Ball")) {
+						Obs = target.transform.parent.gameObject.GetComponent<ObsticleCntr> ();
+						print ("COLIDING WITH BALL " + target.name); 
 					} else
-						Obs = Sawer.GetComponent<ObsticleCntr> ();
+						Obs = target.GetComponent<ObsticleCntr> ();
 
 					if (Obs != null) {
 						if (Obs.type != ObsticleCntr.Type.JumpPad)
@@ -699,11 +699,11 @@ public class PlayerCntr : MonoBehaviour
 						}
 					} else {
 						
-						if (Sawer.GetComponent<BonusStarsScripts> () != null) {
-							BSC = Sawer.GetComponent<BonusStarsScripts> ();
+						if (target.GetComponent<BonusStarsScripts> () != null) {
+							BSC = target.GetComponent<BonusStarsScripts> ();
 							BSC.Coliding ();
 						} else{
-							print ("BonusScript " + Sawer.name + " =NULL");
+							print ("BonusScript " + target.name + " =NULL");
 							return;
 						}
 					}

@@ -553,17 +553,17 @@ public class PlaygroundController : BaseController
 	{
         // Captured by the board callbacks below, so the star animation uses the count computed
         // here.
-        int Stars = 0;
+        int starsCount = 0;
         if (Arcade) {
             if (PlayerCntr.Instance.levelPassed) {
                 WinArcadeUI.SetActive(true);
                 WinFreeRideUI.SetActive(false);
                 LostArcadeUI.SetActive(false);
-                Stars = LevelsController.Instance.CountStarsForLevel();
+                starsCount = LevelsController.Instance.CountStarsForLevel();
                 // Stars are saved only when they beat the level's recorded count, so replays never
                 // lower a result.
-                if (Stars > TrackCntr.Instance.Currentsettings.Settings.Stars) {
-                    TrackCntr.Instance.Currentsettings.Settings.Stars = Stars;
+                if (starsCount > TrackCntr.Instance.Currentsettings.Settings.Stars) {
+                    TrackCntr.Instance.Currentsettings.Settings.Stars = starsCount;
                     LevelsController.Instance.SaveToLevel(TrackCntr.Instance.Currentsettings.Settings);
                     LevelsController.Instance.SaveLevels();
                     LevelsController.Instance.NeedMove = true;
@@ -604,7 +604,7 @@ public class PlaygroundController : BaseController
 		WinBoard.transform.DOMove(new Vector3(0.4f, -3.25f, 0), 0.65f, false).SetDelay(0.2f).SetEase(Ease.InBack).OnComplete(() => {
 			WinSnow.transform.DOScale(Vector3.one, 0.2f).OnComplete(() => {
 				if (Arcade) {
-				ShowStars(Stars);
+				ShowStars(starsCount);
 				}
 				SnowDrops.Play();
 			});

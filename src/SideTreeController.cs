@@ -141,8 +141,7 @@ public class SideTreeController : MonoBehaviour {
 	
 	private void GenerateLeftItemsOnTrack()	{
 		
-		// Despite the name this is the x position, between -30 and -7.
-		float rndZ =Random.Range(-30,-6);
+		float rndX =Random.Range(-30,-6);
 		int rand = Random.Range(0,TreesPool.Count);
 		GameObject go = TreesPool[rand].gameObject;
 		SideTreeScript comp = TreesPool[rand];
@@ -156,7 +155,7 @@ public class SideTreeController : MonoBehaviour {
 		}
 		comp.Init ();
 		// Left items spawn 10 units further back than right items.
-		Vector3 to = new Vector3(rndZ,0,deepEnd+10);
+		Vector3 to = new Vector3(rndX,0,deepEnd+10);
 		go.transform.position = to;
 		comp.ChangeSprite(PrevRndLeft);
 		PrevRndLeft = comp.Render.sprite.name;
@@ -184,7 +183,7 @@ public class SideTreeController : MonoBehaviour {
 	
 	private void GenerateRightItemsOnTrack()	{
 		
-		float rndZ =Random.Range(20,6);
+		float rndX =Random.Range(20,6);
 		int rand = Random.Range(0,TreesPool.Count);
 		GameObject go = TreesPool[rand].gameObject;
 		SideTreeScript comp = TreesPool[rand];
@@ -195,7 +194,7 @@ public class SideTreeController : MonoBehaviour {
 			CreatePool();
 		}
 		comp.Init ();
-		Vector3 to = new Vector3(rndZ,0,deepEnd);
+		Vector3 to = new Vector3(rndX,0,deepEnd);
 		go.transform.position = to;
 		comp.ChangeSprite(PrevRndRight);
 		PrevRndRight = comp.Render.sprite.name;

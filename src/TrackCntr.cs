@@ -173,30 +173,30 @@ public class TrackCntr : MonoBehaviour
         WalrusText.SetActive(false);
         BearText.SetActive(false);
 
-        GameObject TextVinte = null;
+        GameObject BonusText = null;
         if (Currentsettings.Type == LevelSettings.BonusType.Bear)
         {
             BearImg.fillAmount = 0;
             BearUI.SetActive(true);
-            TextVinte = BearText;
+            BonusText = BearText;
             ScoreImg = BearImg;
         }
         if (Currentsettings.Type == LevelSettings.BonusType.Morg)
         {
             MorgImg.fillAmount = 0;
             MorgUi.SetActive(true);
-            TextVinte = WalrusText;
+            BonusText = WalrusText;
             ScoreImg = MorgImg;
         }
         if (Currentsettings.Type == LevelSettings.BonusType.Pingvin)
         {
             PingiImg.fillAmount = 0;
             PingiUI.SetActive(true);
-            TextVinte = PingiText;
+            BonusText = PingiText;
             ScoreImg = PingiImg;
         }
-        // Exactly one of the three bonus types has to match; if none does, TextVinte stays null.
-        TextVinte.SetActive(true);
+        // Exactly one of the three bonus types has to match; if none does, BonusText stays null.
+        BonusText.SetActive(true);
 
         ShowPreloadTable(true);
         ShowAnimalsTable(false);
